@@ -1,0 +1,8 @@
+public enum AttackType
+{
+    None,
+    Slashing,
+    Piercing,
+    Crushing,
+    Magic
+}

@@ -1,0 +1,37 @@
+using UnityEngine;
+
+public class Decompose : SkillReleaseState
+{
+	public Decompose (Actor actor, OverdriveAlligntment type = OverdriveAlligntment.None) : base (actor)
+	{
+		StateInitializer = ReleaseInitialize;
+		
+		State = Release;
+		
+		IsRechargingBP = false;
+		
+		Cost = 3;
+		
+		IsOverdrive = false;
+		
+		OverdriveType = type;
+	}
+	
+	protected override void ReleaseInitialize (params object[] Parameters)
+	{
+		BasicInitialize(Parameters);
+		m_actor.SetUnloopedAnimation(m_actor.SpineAnimationList.Skill3,() => m_actor.SetState(StateTypes.Idle));
+		m_actor.GhostingEffect.ghostingEnabled = true;
+	}
+	
+	protected override void Release (float deltaTime)
+	{
+		if (m_actor.SkillRelease)
+		{
+			BattleManager.Instance.SpellActivateEffect(m_actor);
+			Actor targetActor = m_actor.GetFrontmostActor();
+			targetActor.Health = 0;
+			m_actor.SkillRelease = false;
+		}
+	}
+}

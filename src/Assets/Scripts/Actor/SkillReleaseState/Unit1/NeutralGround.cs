@@ -1,0 +1,37 @@
+using System;
+using System.Collections.Generic;
+
+public class NeutralGround : SkillReleaseState
+{
+	public NeutralGround(Actor actor, OverdriveAlligntment type = OverdriveAlligntment.None) : base(actor)
+	{
+		this.StateInitializer = new BehaviourState.StateInitializerDelegate(this.ReleaseInitialize);
+		this.State = new Action<float>(this.Release);
+		this.IsRechargingBP = false;
+		this.Cost = 3;
+		this.IsOverdrive = false;
+		this.OverdriveType = type;
+	}
+	protected override void ReleaseInitialize(params object[] Parameters)
+	{
+		base.BasicInitialize(Parameters);
+		this.m_actor.SetUnloopedAnimation(this.m_actor.SpineAnimationList.Skill3, delegate
+		{
+			this.m_actor.SetState(StateTypes.Idle, new object[0]);
+		});
+		this.m_actor.GhostingEffect.ghostingEnabled = true;
+	}
+	protected override void Release(float deltaTime)
+	{
+		if (this.m_actor.SkillRelease)
+		{
+			BattleManager.Instance.SpellActivateEffect(this.m_actor);
+			List<Actor> actors = this.m_actor.GetActors(false);
+			for (int i = 0; i < actors.Count; i++)
+			{
+				actors[i].AddOrUpdateTraits(TraitTypes.Neutrality, 10f, 100, true);
+			}
+			this.m_actor.SkillRelease = false;
+		}
+	}
+}

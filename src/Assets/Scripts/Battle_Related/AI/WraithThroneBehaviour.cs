@@ -1,0 +1,42 @@
+using System;
+using UnityEngine;
+
+public class WraithThroneBehaviour : AIBehaviour {
+    public WraithThroneBehaviour(Actor actor) : base(actor) {
+        State = new Action<float>(BehaviourUpdate);
+        m_actor.States.Add(StateTypes.WraithSuicideState, new WraithSuicideState(m_actor));
+        m_actor.AIAPDecision = true;
+
+        Debug.Log("AI initialized!");
+        Debug.Log("state:" + State);
+    }
+
+    public void BehaviourUpdate(float deltaTime) {
+
+        if(m_actor.HealthPercentage <= 0.3 && m_actor.CurrentState == m_actor.States[StateTypes.Idle]) {
+            m_actor.Range = 10;
+            ((ChargeState)m_actor.States[StateTypes.Preparation]).AfterChargeState = StateTypes.WraithSuicideState;
+            m_actor.SetState(StateTypes.Preparation);
+            Decision = true;
+        }
+        else {
+            Debug.Log(m_actor.CurrentATBPercentage);
+            if (m_actor.CurrentState == m_actor.States[StateTypes.Idle]) {
+                Decision = false;
+            }
+
+            if (Decision || m_actor.CurrentATBPercentage < 300f) {
+                Debug.Log("return!");
+                return;
+            }
+            BattleManager.Instance.ShowSkillName("d_Mind_Eater", m_actor.IsEnemy);
+            m_actor.SetState(StateTypes.Combo);
+
+            Decision = true;
+            m_actor.CurrentATBPercentage = 0;
+        }
+
+    }
+
+
+}

@@ -1,0 +1,2 @@
+public enum BattleCommand { None, ProceedToEndBattle, EndBattle, StartStage, EndStage, GameOver, EndStageWithoutBoss, KillBoss, 
+                            BossRetreat, IntroBattleScene, EndStageWithoutVictoryPose, Tutorial, SoulDevour }

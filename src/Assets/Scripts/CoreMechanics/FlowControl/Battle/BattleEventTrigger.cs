@@ -1,0 +1,1 @@
+public enum BattleEventTrigger { None, BattleStart, BattleEnd, BossDefeated, ProceedToNextEvent }

@@ -1,0 +1,1 @@
+public enum BranchType { StageClear, ScenePlayed, AlignmentGreaterThan, AlignmentLessThan, CurrentAlignment }

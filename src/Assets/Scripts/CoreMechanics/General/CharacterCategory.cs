@@ -1,0 +1,9 @@
+[System.Serializable]
+public enum CharacterCategory
+{
+    None,
+    Humanoid,
+    Beast,
+    Enchanted
+
+}

@@ -1,0 +1,9 @@
+public enum EventEncounterType
+{
+    Empty,
+    AddMelee,
+    AddRanged,
+    LevelUp,
+    RestoreMorale,
+    Battle
+}

@@ -1,0 +1,6 @@
+public enum EventTypes
+{
+    Cards,
+    Battle,
+    EventBattle
+}

@@ -1,0 +1,1 @@
+public enum GameDifficulty { Normal, NewGamePlus, OneLifeMode }

@@ -1,0 +1,1 @@
+public enum GameVersion { None, Princess, Legate }

@@ -1,0 +1,5 @@
+public enum UpgradeCheckConditionType
+{
+	HasCharacter,
+	HasSpellEquipped
+}

@@ -1,0 +1,23 @@
+public enum UpgradeEffectIcon
+{
+	None,
+	APSpeedUp,
+	APSpeedDown,
+	AttackUp,
+	AttackDown,
+	BlockRateUp,
+	BlockRateDown,
+	ComboUp,
+	ComboDown,
+	CriticalChanceUp,
+	CriticalChanceDown,
+	HPUp,
+	HPDown,
+	SuperAttackUp,
+	SuperAttackDown,
+	DefenseUp,
+	DefenseDown,
+	BeastUp,
+	HumanUp,
+	EnchantedUp
+}

@@ -1,0 +1,9 @@
+public enum StageState
+{
+	Running,
+	EnteringBattle,
+	EngageBattle,
+	EndingBattle,
+	EnteringEvent,
+	EventDialogue
+}

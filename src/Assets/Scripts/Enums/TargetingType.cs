@@ -1,0 +1,8 @@
+public enum TargetingType
+{
+	front,
+	casting,
+	lowestHealth,
+	random,
+	rear
+}

@@ -1,0 +1,24 @@
+public enum TriggerSkillID
+{
+	None,
+	SteadfastAllies,
+	RegenAllies,
+	CriticalVenomAllies,
+	FreeAttackAllies,
+	AllyRiskyCritical,
+	FullyHealAllies,
+	AegisAllies,
+	Timestream,
+	AllDeathblows,
+	FullMagicRestore,
+	StatusImmunity,
+	LastStand,
+	Thunderbolt,
+	PowerupFemales,
+	PowerupMales,
+	AllScholar,
+	ReverseDebuff,
+	RaplakanTrap,
+	Retribution,
+	AllSecretShot
+}

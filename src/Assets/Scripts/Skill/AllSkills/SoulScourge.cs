@@ -1,0 +1,39 @@
+using UnityEngine;
+using DG.Tweening;
+
+public class SoulScourge : SkillReleaseState
+{
+    public SoulScourge(Actor actor, OverdriveAlligntment type = OverdriveAlligntment.None)
+        : base(actor)
+    {
+        StateInitializer = ReleaseInitialize;
+        State = Release;
+        SkillName = "d_Soul_Scourge";
+        IsRechargingBP = false;
+        Cost = 3;
+        CastTime = 0.5f;
+        IsCloseRange = false;
+        IsOverdrive = false;
+        OverdriveType = type;
+    }
+
+    protected override void ReleaseInitialize(params object[] Parameters)
+    {
+        BasicInitialize(Parameters);
+        m_actor.SetUnloopedAnimation(m_actor.SpineAnimationList.Skill1, () => { m_actor.SetState(StateTypes.Idle); });
+        m_actor.GhostingEffect.color = new Color32(255, 0, 0, 0);
+        m_actor.GhostingEffect.ghostingEnabled = true;
+    }
+
+    protected override void Release(float deltaTime)
+    {
+        if (m_actor.SkillRelease == true)
+        {
+            m_actor.MotionModifier = 1.5f;
+            m_actor.KnockbackModifier = 75;
+            m_actor.AddOrUpdateTraits(TraitTypes.NegateLeaderDamage, -2, 100, false);
+            BattleManager.NewProjectile(ProjectileType.magictutorial01, m_actor);
+            m_actor.SkillRelease = false;
+        }
+    }
+}

@@ -1,0 +1,39 @@
+using DG.Tweening;
+using UnityEngine;
+
+public class CounterStance : SkillReleaseState
+{
+
+	public CounterStance (Actor actor, OverdriveAlligntment type = OverdriveAlligntment.None) : base (actor)
+	{
+		StateInitializer = new StateInitializerDelegate (ReleaseInitialize);
+		State = Release;
+
+		IsRechargingBP = false;
+		Cost = 3;
+		IsOverdrive = false;
+		OverdriveType = type;
+	}
+
+	protected override void ReleaseInitialize( params object[] Parameters )
+	{
+		BasicInitialize (Parameters);
+
+		m_actor.SetUnloopedAnimation( m_actor.SpineAnimationList.Skill2, delegate 
+			{
+				m_actor.SetState(StateTypes.Idle);
+			} );
+
+		m_actor.GhostingEffect.ghostingEnabled = true;
+	}
+
+	protected override void Release (float deltaTime)
+	{
+		if( m_actor.SkillRelease )
+		{	
+			BattleManager.Instance.SpellActivateEffect( m_actor );
+			m_actor.AddOrUpdateTraits (TraitTypes.Counter, 10f, 100, true);
+			m_actor.SkillRelease = false;
+		}
+	}
+}

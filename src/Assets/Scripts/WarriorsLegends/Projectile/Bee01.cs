@@ -1,0 +1,52 @@
+using UnityEngine;
+using System.Collections.Generic;
+
+public class Bee01: Projectile {
+	public Bee01()
+	{
+	}
+
+	protected override void Awake()
+	{
+		base.Awake();
+		DEFAULT_SPEED = 4f;
+        transform.position = new Vector3(0, 18, 0);
+	}
+
+	public override void SetValue(Actor actor , Vector3 spawnPoint, string isFinisher, float speed = 0f)
+	{
+		Targeting = TargetingType.front;
+		base.SetValue(actor, spawnPoint, isFinisher, speed);
+		this.MotionModifier = 1f;
+		this.KnockbackModifier = 500f;
+		this.IsBlast = false;
+		this.AttackType = AttackType.Cannon;
+		OnHit = delegate {
+			if(m_enemyToDamage.Traits.ContainsKey(TraitTypes.AbsorbBee))
+			{
+
+                List<Actor> actors = m_enemyToDamage.GetActors(true);
+                for (int i = actors.Count - 1; i >= 0; i--)
+                {
+                    if (!actors[i].BaseStats.isBoss)
+                    {
+                        BattleManager.Instance.HealEffect2(actors[i], new Vector3(0f, 30f, 0f));
+                        actors[i].sb.ShowText("h_purged", Color.yellow, 1f);
+                        actors[i].Health = 0;
+                        BattleManager.Instance.FullMagicRestore();
+                    }
+                }
+                   
+
+            }
+            else if(m_enemyToDamage.Traits.ContainsKey(TraitTypes.SpiritBeast))
+            {
+                m_enemyToDamage.sb.ShowText("h_absorbed", new Color32(165, 115, 200, 255), 1f);
+                m_enemyToDamage.AddOrUpdateTraits(TraitTypes.Haste, 10f, 100, false);
+                BattleManager.Instance.HealEffect(m_enemyToDamage);
+                m_enemyToDamage.Health = m_enemyToDamage.MaxHealth;
+                DestroyToPool();
+            }
+		};
+	}
+}

@@ -1,0 +1,43 @@
+using UnityEngine;
+
+public class Weakarrow02b : Projectile
+{
+    private float m_frequency;
+    private float m_amplitudo;
+    private Vector3 m_pos;
+    private Vector3 m_axis;
+
+
+    protected override void Awake()
+    {
+        base.Awake();
+        DEFAULT_SPEED = 500;
+
+        m_frequency = 10f;
+        m_amplitudo = 15f;
+    }
+
+    public override void SetValue(Actor actor, Vector3 spawnPoint, string isFinisher, float speed)
+    {
+        base.SetValue(actor, spawnPoint, isFinisher, speed);
+
+        m_pos = spawnPoint;
+        m_axis = transform.up;
+
+        MotionModifier = 0.45f;
+
+        KnockbackModifier = 50f;
+
+        IsBlast = false;
+
+        // Debuff
+        m_debuffTraits = TraitTypes.Weak;
+        m_debuffDuration = 10f;
+    }
+
+    protected override void UpdatePosition()
+    {
+        m_pos += new Vector3(Actor.FrontMultiplier, 0, 0) * Time.deltaTime * m_speed * BattleManager.TimeScale;
+        transform.position = m_pos + (-1f * m_axis * Mathf.Sin(Time.time * m_frequency) * m_amplitudo * BattleManager.TimeScale);
+    }
+}

@@ -1,0 +1,22 @@
+public enum AttackType
+{
+    None,
+    Sword,
+    Arrow,
+    Spear,
+    Fireball,
+    Magic,
+    Shatter,
+    Lightning,
+    Cannon,
+    Laser,
+    Jotunn,
+    Napalm,
+    Impale,
+    Dark,
+    Falcon,
+    Mind,
+    Vulture,
+    Ice,
+    Psyche
+}

@@ -1,0 +1,7 @@
+public enum AlignmentType
+{
+    Neutral,
+    Offensive,
+    Defensive,
+    Technique,
+}

@@ -1,0 +1,10 @@
+namespace BloomProNS
+{
+	public enum EffectsQuality
+	{
+		High, 
+		Normal, 
+		Fast, 
+		Fastest
+	}
+}

@@ -1,0 +1,38 @@
+using UnityEngine;
+
+public class SummonBee : SkillReleaseState
+{
+    public SummonBee(Actor actor, OverdriveAlligntment type = OverdriveAlligntment.None) : base(actor)
+    {
+        StateInitializer = ReleaseInitialize;
+        State = Release;
+        SkillName = "d_Spirit_of_the_Swarm";
+
+        IsRechargingBP = false;
+        Cost = 25;
+        CastTime = 0f;
+        IsCloseRange = false;
+        IsOverdrive = false;
+        OverdriveType = type;
+    }
+    protected override void ReleaseInitialize(params object[] Parameters)
+    {
+        BasicInitialize(Parameters);
+
+        m_actor.SetUnloopedAnimation(m_actor.SpineAnimationList.Skill1, delegate
+        {
+            m_actor.SetState(StateTypes.Idle);
+        });
+    }
+    protected override void Release(float deltaTime)
+    {
+        if (m_actor.SkillRelease)
+        {
+            m_actor.MotionModifier = 1f;
+            BattleManager.Instance.SpellActivateEffect(m_actor);
+            AudioController.Play("spiritbee");
+            BattleManager.NewProjectile(ProjectileType.bee01, m_actor);
+            m_actor.SkillRelease = false;
+        }
+    }
+}

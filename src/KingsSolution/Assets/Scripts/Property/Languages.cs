@@ -1,0 +1,9 @@
+enum Languages
+{
+    English,
+    Chinese,
+    TraditionalChinese,
+    Russian,
+    Indonesian,
+    Japanese,
+}

@@ -1,0 +1,7 @@
+public enum OverdriveAlligntment
+{
+    Up,
+    Center,
+    Down,
+    None,
+}

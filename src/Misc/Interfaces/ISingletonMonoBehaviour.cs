@@ -1,0 +1,6 @@
+using UnityEngine;
+
+interface ISingletonMonoBehaviour
+{
+	bool isSingletonObject { get; }
+}

@@ -1,0 +1,61 @@
+using System;
+using DG.Tweening;
+using UnityEngine;
+
+public class Gigavolt : SkillReleaseState
+{
+	public Gigavolt(Actor actor, OverdriveAlligntment type = OverdriveAlligntment.None) : base(actor)
+	{
+		this.StateInitializer = new BehaviourState.StateInitializerDelegate(this.ReleaseInitialize);
+		this.State = new Action<float>(this.Release);
+		this.SkillName = "d_CassandraJudgmentFull";
+		this.IsRechargingBP = false;
+		this.Cost = 3;
+		this.CastTime = 5f;
+		this.IsCloseRange = true;
+		this.IsOverdrive = false;
+		this.OverdriveType = type;
+	}
+
+	protected override void ReleaseInitialize(params object[] Parameters)
+	{
+		base.BasicInitialize(Parameters);
+		this.m_actor.SetUnloopedAnimation(this.m_actor.SpineAnimationList.Skill3, delegate
+		{
+			this.m_actor.SetState(StateTypes.Idle, new object[0]);
+		});
+		this.m_actor.GhostingEffect.color = new Color32(byte.MaxValue, 0, 0, 0);
+		this.m_actor.GhostingEffect.ghostingEnabled = true;
+	}
+
+	protected override void Release(float deltaTime)
+	{
+		if (this.m_actor.SkillRelease)
+		{
+			BattleManager.Instance.SpellUnblockableActivateEffect(this.m_actor);
+			AudioController.Play("spell_charge01");
+			Actor enemyToDamage = this.m_actor.GetFrontmostActor(false);
+			if (enemyToDamage != null)
+			{
+				BattleManager.Instance.GigavoltEffect(enemyToDamage);
+			}
+			AudioController.Play("gigavolt");
+			Sequence damageDelay = DOTween.Sequence();
+			BattleManager.Instance.SkillSequenceList.Add(damageDelay);
+			damageDelay.AppendInterval(1f);
+			damageDelay.AppendCallback(delegate()
+			{
+				this.m_actor.MotionModifier = 1f;
+				this.m_actor.AddOrUpdateTraits(TraitTypes.Unblockable, -2f, 100, false);
+				this.m_actor.AddOrUpdateTraits(TraitTypes.Coatparalysis, -2f, 100, false);
+				if (enemyToDamage != null)
+				{
+					enemyToDamage.GetDamage(this.m_actor, 1.75f, true, true, AttackType.Lightning, true);
+				}
+				BattleManager.Instance.SkillSequenceList.Remove(damageDelay);
+			});
+			damageDelay.Play<Sequence>();
+			this.m_actor.SkillRelease = false;
+		}
+	}
+}
