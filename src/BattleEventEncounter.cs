@@ -81,7 +81,7 @@ public class BattleEventEncounter : EventEncounter
                     Actor enemy = BattleManager.Instance.SummonEnemyCharacter(_data.PartyMembers[i].MemberType,
                                                          spawnPos,
                                                          levelModifier:_data.PartyMembers[i].LevelModifier,
-                                                         scaling: _data.PartyMembers[i].Scaling,
+                                                         xScaling: _data.PartyMembers[i].Scaling,
                                                          startingAnimation: _data.PartyMembers[i].StartingAnimation
                     );
                     enemy.IsPositionFixed = true;
@@ -121,7 +121,7 @@ public class BattleEventEncounter : EventEncounter
                         new Vector3(xPos, 0, Random.Range(zMinPos, zMaxPos)),
                         false,
                         _data.PartyMembers[i].LevelModifier, 
-                        scaling: _data.PartyMembers[i].Scaling,
+                        xScaling: _data.PartyMembers[i].Scaling,
                         startingAnimation: _data.PartyMembers[i].StartingAnimation));    
                 }
                 

@@ -34,7 +34,7 @@ public class MoraleEventEncounter : EventEncounter
                 DestroyEvent();
             }
         }
-        else if (finalDist < 400 && StageManager.CurrentState == SingleEvent.EventState.StartOfTurn)
+        else if (finalDist < 400 && StageManager.CurrentState == StageState.Running)
         {
             if (!eventSpawned)
             {

@@ -46,7 +46,7 @@ public class ReinforceEventEncounter : EventEncounter
                 DestroyEvent();
             }
         }
-        else if (finalDist < 400 && StageManager.CurrentState == SingleEvent.EventState.StartOfTurn)
+        else if (finalDist < 400 && StageManager.CurrentState == StageState.Running)
         {
             if (!eventSpawned)
             {

@@ -41,7 +41,7 @@ public class Sanctuary : SkillReleaseState
 
             for (int i = 0; i < allies.Count; i++)
             {
-                allies[i].AddOrUpdateTraits(TraitTypes.Aegis, 5.0f, bypassTenacity: true);
+                allies[i].AddOrUpdateTraits(TraitTypes.Aegis, 5.0f, 100);
             }
 
             m_actor.SkillRelease = false;

@@ -103,7 +103,7 @@ public class SolutionCard : MonoBehaviour
                 ChaosOrderNotificationPopup.Instance.Show(Notification, true);
             }
                 
-            if (UnlockedStageID != StageID.None)
+            if (UnlockedStageID != StageID.NONE)
             {
                 StageManager.Instance.UnlockedStageID = UnlockedStageID;
             }   

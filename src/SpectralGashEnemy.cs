@@ -99,7 +99,7 @@ public class SpectralGashEnemy : SkillReleaseState
                 {
                     m_enemyToHit.GetDamage(m_actor, 0.2f, false, true, AttackType.Sword);
 
-                    m_enemyToHit.AddOrUpdateTraits(TraitTypes.Startled, 3.0f, bypassTenacity: true);
+                    m_enemyToHit.AddOrUpdateTraits(TraitTypes.Startled, 3.0f, 100);
                 }
                 BattleManager.Instance.SkillSequenceList.Remove(gashDelay);
             });

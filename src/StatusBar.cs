@@ -373,7 +373,7 @@ public class StatusBar : MonoBehaviour
     }
     #endregion
 
-    public void ShowText(string text, Color color, float stayDuration)
+    public void ShowText(string text, Color color, float stayDuration = 1f)
     {
         if (!DamageText.Contains(text))
         {

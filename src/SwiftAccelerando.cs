@@ -93,8 +93,8 @@ public class SwiftAccelerando : SkillReleaseState
                 {
                     if (allies[i] != null)
                     {
-                        allies[i].AddOrUpdateTraits(TraitTypes.Haste, 10f, bypassTenacity: true);
-                        allies[i].AddOrUpdateTraits(TraitTypes.CriticalAmp, 10f, bypassTenacity: true);
+                        allies[i].AddOrUpdateTraits(TraitTypes.Haste, 10f, 100);
+                        allies[i].AddOrUpdateTraits(TraitTypes.CriticalAmp, 10f, 100);
                     }
                 }
                 BattleManager.Instance.SkillSequenceList.Remove(skillDelaySequence);

@@ -101,7 +101,7 @@ public class TarquiniusCourage : SkillReleaseState
                     {
                         enemies[i].sb.ShowText("h_fullAP", Color.yellow, 1f);
                         enemies[i].CurrentATBPercentage = 300.0f;
-                        enemies[i].AddOrUpdateTraits(TraitTypes.Steadfast, 8f, bypassTenacity: true);
+                        enemies[i].AddOrUpdateTraits(TraitTypes.Steadfast, 8f, 100);
                     }
                 }
 

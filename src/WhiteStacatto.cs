@@ -91,8 +91,8 @@ public class WhiteStacatto : SkillReleaseState
                 {
                     if (allies[i] != null)
                     {
-                        allies[i].AddOrUpdateTraits(TraitTypes.Aegis, 2f, bypassTenacity: true);
-                        allies[i].AddOrUpdateTraits(TraitTypes.Steadfast, 2f, bypassTenacity: true);
+                        allies[i].AddOrUpdateTraits(TraitTypes.Aegis, 2f, 100);
+                        allies[i].AddOrUpdateTraits(TraitTypes.Steadfast, 2f, 100);
                     }
                 }
                 BattleManager.Instance.SkillSequenceList.Remove(skillDelaySequence);

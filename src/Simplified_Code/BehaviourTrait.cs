@@ -15,7 +15,7 @@ public class BehaviourTrait
 
     private VFXItem[] m_vfxItem;
 
-    public BehaviourTrait(BaseActor actor, TraitTypes type, float duration, float traitInterval = 1.0f)
+    public BehaviourTrait(BaseActor actor, TraitTypes type, float duration = -1f, float traitInterval = 1.0f)
     {
         State = TraitsTimer;
 

@@ -319,7 +319,7 @@ public partial class BattleManager : MonoBehaviour {
 		PlayVFX(VFXType.Spell__ProtectEffect, actor.MidEffectAnchor, Vector3.zero, true);
 	}
 
-	public void DamageEffect(Actor actor, AttackType type = AttackType.Normal) {
+	public void DamageEffect(Actor actor, AttackType type = AttackType.None) {
 		GameObject vfx;
 
 		if (!GeneralDataManager.Instance.PcLowSpecOn) {

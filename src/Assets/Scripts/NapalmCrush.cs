@@ -71,7 +71,7 @@ public class NapalmCrush : SkillReleaseState
                 var target = m_actor.GetRandomActor();
                 if (target != null)
                 {
-                    target.GetDamage(m_actor, 1, false, isMagical: true, attackType: AttackType.Napalm);
+                    target.GetDamage(m_actor, 1, false, attackType: AttackType.Napalm);
                 }
 
             });
@@ -88,24 +88,7 @@ public class NapalmCrush : SkillReleaseState
                 var target = m_actor.GetRandomActor();
                 if (target != null)
                 {
-                    target.GetDamage(m_actor, 1, false, isMagical: true, attackType: AttackType.Napalm);
-                }
-
-            });
-
-            laserDelay.AppendInterval(0.5f);
-            laserDelay.AppendCallback(delegate
-            {
-                AudioController.Play("napalm_whoosh");
-            });
-
-            laserDelay.AppendInterval(0.2f);
-            laserDelay.AppendCallback(delegate 
-            {
-                var target = m_actor.GetRandomActor();
-                if (target != null)
-                {
-                    target.GetDamage(m_actor, 1, false, isMagical: true, attackType: AttackType.Napalm);
+                    target.GetDamage(m_actor, 1, false, attackType: AttackType.Napalm);
                 }
 
             });
@@ -122,7 +105,24 @@ public class NapalmCrush : SkillReleaseState
                 var target = m_actor.GetRandomActor();
                 if (target != null)
                 {
-                    target.GetDamage(m_actor, 1, false, isMagical: true, attackType: AttackType.Napalm);
+                    target.GetDamage(m_actor, 1, false, attackType: AttackType.Napalm);
+                }
+
+            });
+
+            laserDelay.AppendInterval(0.5f);
+            laserDelay.AppendCallback(delegate
+            {
+                AudioController.Play("napalm_whoosh");
+            });
+
+            laserDelay.AppendInterval(0.2f);
+            laserDelay.AppendCallback(delegate 
+            {
+                var target = m_actor.GetRandomActor();
+                if (target != null)
+                {
+                    target.GetDamage(m_actor, 1, false, attackType: AttackType.Napalm);
                 }
 
                 BattleManager.Instance.SkillSequenceList.Remove(laserDelay);

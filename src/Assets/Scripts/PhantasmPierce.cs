@@ -48,7 +48,7 @@ public class PhantasmPierce : SkillReleaseState
                     m_actor.MotionModifier = 1;
                 }
 
-            List<Actor> enemies = m_actor.GetActors();
+            List<Actor> enemies = m_actor.GetActors(false);
             enemyNumber = enemies.Count;
             m_actor.MotionModifier += enemyNumber / 2;
             AudioController.Play("phantasm_fall");

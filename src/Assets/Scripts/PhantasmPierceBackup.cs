@@ -48,7 +48,7 @@ public class PhantasmPierceBackup : SkillReleaseState
                 }
 
 
-            List<Actor> enemies = m_actor.GetActors();
+            List<Actor> enemies = m_actor.GetActors(false);
             enemyNumber = enemies.Count;
             AudioController.Play("phantasm_fall");
 

@@ -43,7 +43,7 @@ public class ScorchedEarth : SkillReleaseState
         if (m_actor.SkillRelease == true)
         {
 
-            List<Actor> enemies = new List<Actor>(m_actor.GetActors());
+            List<Actor> enemies = new List<Actor>(m_actor.GetActors(false));
 
             if(m_actor.BaseStats.CharacterType == CharacterTypes.WinchesterOrder)
             {
@@ -61,7 +61,7 @@ public class ScorchedEarth : SkillReleaseState
 
             m_actor.KnockbackModifier = 0;
 
-            BattleManager.Instance.ScorchedEarthEffect(m_actor);
+            BattleManager.Instance.ScorchedEarthEffect(m_actor, false);
             AudioController.Play("scorched_fire");
 
             var scorchedEarthSeq = DOTween.Sequence();

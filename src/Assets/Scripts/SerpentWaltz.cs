@@ -73,7 +73,7 @@ public class SerpentWaltz : SkillReleaseState
 
                     m_actor.KnockbackSpeedLimiter = 350;
                     m_actor.KnockbackModifier = 40000;
-                    m_actor.DamageEnemy(TraitTypes.None, 0, 2, isMagical: true, attackType: AttackType.Napalm);
+                    m_actor.DamageEnemy(TraitTypes.None, 0, 2, attackType: AttackType.Napalm);
                 }
                 else
                 {

@@ -73,7 +73,7 @@ public class SerpentWaltzEnemy : SkillReleaseState
 
                     m_actor.KnockbackSpeedLimiter = 350;
                     m_actor.KnockbackModifier = 200;
-                    m_actor.DamageEnemy(TraitTypes.None, 0, 1, isMagical: true, attackType: AttackType.Napalm);
+                    m_actor.DamageEnemy(TraitTypes.None, 0, 1, attackType: AttackType.Napalm);
                 }
                 else
                 {

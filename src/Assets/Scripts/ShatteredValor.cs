@@ -54,7 +54,7 @@ public class ShatteredValor : SkillReleaseState
                     m_actor.MotionModifier = 1.5f;
                 }
 
-            List<Actor> enemies = m_actor.GetActors();
+            List<Actor> enemies = m_actor.GetActors(false);
             enemyNumber = enemies.Count;
             AudioController.Play("shatter01");
 

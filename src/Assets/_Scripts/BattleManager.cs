@@ -435,7 +435,7 @@ public partial class BattleManager : MonoBehaviour
     public void UpdateUI()
     {
         //Disable all UI if player is within event dialogue
-        if (StageManager.CurrentState == StageState.EventDialogue || StageManager.CurrentState == StageState.Encounter)
+        if (StageManager.CurrentState == StageState.EventDialogue || StageManager.CurrentState == StageState.EnteringEvent)
         {
             if (m_totalHits == 1)
             {
@@ -577,16 +577,16 @@ public partial class BattleManager : MonoBehaviour
 
         if (m_totalHits == 100)
         {
-            SteamAchievements.Instance.UnlockAchievement(SteamAchievements.Instance.m_Achievements[(int)SteamAchievements.achvIndex.PLINK]);
+            SteamAchievements.Instance.UnlockAchievement(SteamAchievements.Instance.m_Achievements[(int)SteamAchievements.Achievement.PullOff100Chain]);
         }
         else if (m_totalHits == 50)
         {
-            SteamAchievements.Instance.UnlockAchievement(SteamAchievements.Instance.m_Achievements[(int)SteamAchievements.achvIndex.KILLER_QUEEN]);
+            SteamAchievements.Instance.UnlockAchievement(SteamAchievements.Instance.m_Achievements[(int)SteamAchievements.Achievement.PullOff50Chain]);
         }
 
         if (value > 9000)
         {
-            SteamAchievements.Instance.UnlockAchievement(SteamAchievements.Instance.m_Achievements[(int)SteamAchievements.achvIndex.OVER_NINE_THOU]);
+            SteamAchievements.Instance.UnlockAchievement(SteamAchievements.Instance.m_Achievements[(int)SteamAchievements.Achievement.DealOver9000DamageWithAnAttack]);
         }
 
         TotalDamageValue.text = m_totalDamage.ToString();

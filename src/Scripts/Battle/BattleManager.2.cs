@@ -161,7 +161,7 @@ public partial class BattleManager : MonoBehaviour
     #endregion
 
     #region Summon functions
-	public Actor SummonCharacter(CharacterTypes charType, Vector3 position, bool isEnemy, bool addEnemyToBackRow = false, int levelModifier = 0, ActorData data = null)
+	public Actor SummonCharacter(CharacterTypes charType, Vector3 position, bool isEnemy = false, bool addEnemyToBackRow = false, int levelModifier = 0, ActorData data = null)
     {
 		Actor actor = GetActorFromPool();
 		if(actor!=null)

@@ -173,7 +173,7 @@ public partial class BattleManager : MonoBehaviour
         rankSwitchDelay = 0;
         m_forceEndBattleCounter = 0;
         for(int i = 0; i < ComboSlotItem.Length; i++)
-            ComboSlotItem[i].SetValue (1, TraitTypes.None); 
+            ComboSlotItem[i].SetValue (1, TraitTypes.None, 0, false); 
 
         ActivateEquipedGems();
 
@@ -244,7 +244,7 @@ public partial class BattleManager : MonoBehaviour
             EndCommand = (BattleCommand)System.Enum.Parse(typeof(BattleCommand), command);
         }
 
-        if (EndCommand == BattleCommand.Continue)
+        if (EndCommand == BattleCommand.None)
         {
             StageManager.SetToBattleState();
         }

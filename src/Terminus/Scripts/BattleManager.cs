@@ -91,7 +91,7 @@ public partial class BattleManager : MonoBehaviour {
 			}
 		}
 
-		if(CharacterEvolution != CharacterType.NONE){
+		if(CharacterEvolution != CharacterTypes.None){
 			OpEndFadeSprite.color = new Color32 (0, 0, 0, 0);
 			LocalizedString message = "r_exemplarUpgrade";
 			LocalizedString exemplarChanging = "e_"+StageManager.Instance.AffectedCharacter.ToString ();
@@ -456,7 +456,7 @@ public partial class BattleManager : MonoBehaviour {
 				}
 				return;
 			}
-		}else if((StageManager.CurrentState == StageState.EngageBattle || StageManager.CurrentState == StageState.EngageBatle  && IsStageClear)){
+		}else if((StageManager.CurrentState == StageState.EngageBattle || StageManager.CurrentState == StageState.EngageBattle  && IsStageClear)){
 
 			ReadInput();
 		}

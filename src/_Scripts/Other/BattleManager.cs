@@ -367,7 +367,7 @@ public partial class BattleManager : MonoBehaviour {
 		return go;
 	}
 
-	public static Projectile NewProjectile(ProjectileType type, Actor actor, string hitStop, float offsetX = 0f, float offsetY = 0f){
+	public static Projectile NewProjectile(ProjectileType type, Actor actor, string hitStop = "", float offsetX = 0f, float offsetY = 0f){
 		if(actor==null){
 			return null;
 		}
@@ -491,7 +491,7 @@ public partial class BattleManager : MonoBehaviour {
 	public void SpectralGashEffect(Actor actor){
 		PlayVFX(VFXType.Spell__SpectralGash, actor.MidEffectAnchor, new Vector3(0f, 0f, 0f), false, true, 0.0f, true);
 	}
-	public void TarquiniusCourageEffect(Actor actor, bool isAlly){
+	public void TarquiniusCourageEffect(Actor actor, bool isAlly = true){
 		GetMiddleArea(actor, isAlly);
 		PlayVFX(VFXType.Spell__TarquiniusCourage, AreaAnchor, new Vector3(0f, 0f, 0f), false, true, 0.0f, false);
 	}
@@ -514,7 +514,7 @@ public partial class BattleManager : MonoBehaviour {
 	public void PendekarCastUnblockableEffect(Actor actor, Vector3 offset){
 		PlayVFX(VFXType.Spell__Pendekar_Cast_Unblockable, actor.MidEffectAnchor, offset, false, true, 0.0f, true);
 	}
-    public void WhiteStacattoEffect(Actor actor, bool isAlly){
+    public void WhiteStacattoEffect(Actor actor, bool isAlly = true){
 		GetMiddleArea(actor, isAlly);
 		PlayVFX(VFXType.Spell__WhiteStacatto, AreaAnchor, new Vector3(0f, 0f, 0f), false, true, 0.0f, false);
 	}

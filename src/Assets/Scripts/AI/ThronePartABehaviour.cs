@@ -36,7 +36,7 @@ public class ThronePartABehaviour : AIBehaviour
             BattleManager.Instance.DispelEffect(m_actor);
             BattleManager.Instance.ShowSkillName("d_Expel", m_actor.IsEnemy);
             m_actor.AddOrUpdateTraits(TraitTypes.Haste, 10, 100);
-            m_actor.RemoveTraits();
+            m_actor.RemoveTraits(false);
         }
 
         if (usedShockwave)

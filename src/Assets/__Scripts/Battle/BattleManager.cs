@@ -602,7 +602,7 @@ public class VFXItem {
 	public ParticleSystem VFXPS;
 	public Sequence VFXSeq;
 
-	public VFXItem(ParticleSystem VFXPS, Sequence VFXSeq) {
+	public VFXItem(ParticleSystem VFXPS, Sequence VFXSeq = null) {
 		this.VFXPS = VFXPS;
 		this.VFXSeq = VFXSeq;
 	}

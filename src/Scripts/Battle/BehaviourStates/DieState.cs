@@ -274,7 +274,7 @@ public class DieState : BehaviourState
                 m_actor.sb.gameObject.SetActive(false);
                 BattleManager.Instance.UpdateComboSlotCount(-1);
 
-                if (m_actor.PlayerTroopInput > InputTypes.Char1)
+                if (m_actor.PlayerTroopInput > Actor.PlayerTroopInputs.Triangle)
                 {
                     BattleManager.Instance.FallenAllies.Add(m_actor);
                     BattleManager.Instance.ResetUpgradeEffect(m_actor);

@@ -18,7 +18,7 @@ public class LinkAttackState : BehaviourState
 		if (!m_actor.IsEnemy)
 		{
 			SlotItem currentItem = BattleManager.Instance.ComboSlotItem[this.m_actor.CachedAttackCounter];
-			if (currentItem.BonusTraits != TraitTypes.Empty)
+			if (currentItem.BonusTraits != TraitTypes.None)
 			{
 				if (currentItem.BonusTraits.Equals(TraitTypes.Dispel))
 				{
@@ -47,7 +47,7 @@ public class LinkAttackState : BehaviourState
 
 			if (this.m_actor.Traits.ContainsKey(TraitTypes.Sanctuary))
 			{
-				List<Actor> allies = this.m_actor.GetActors();
+				List<Actor> allies = this.m_actor.GetActors(true);
 				AudioController.Play("heal01");
 				for (int i = 0; i < allies.Count; i++)
 				{

@@ -56,7 +56,7 @@ public class SkillReleaseState : BehaviourState
 		if (this.m_actor == BattleManager.Instance.AllyLeader)
 		{
 			Debug.Log("Is ally leader");
-			List<Actor> allies = this.m_actor.GetActors();
+			List<Actor> allies = this.m_actor.GetActors(true);
 
 			for (int i = 0; i < allies.Count; i++)
 			{	

@@ -1001,7 +1001,7 @@ public class Actor : BaseActor
         {
             BehaviourTrait trait = new BehaviourTrait(this, baseTraits[i], -3f);
             Traits.Add(baseTraits[i], trait);
-            if (StageManager.CurrentState == StageState.StageStart)
+            if (StageManager.CurrentState == StageState.Running)
             {
                 trait.HideVFX();
             }
@@ -1885,7 +1885,7 @@ public class Actor : BaseActor
             }
 
         }
-        else if (StageManager.CurrentState == StageState.StageStart)
+        else if (StageManager.CurrentState == StageState.Running)
         {
             m_spineAnimation.gameObject.SetActive(!Traits.ContainsKey(TraitTypes.Hidden));
             Shadow.gameObject.SetActive(!Traits.ContainsKey(TraitTypes.Hidden));
@@ -3858,7 +3858,7 @@ public class Actor : BaseActor
         }
     }
 
-    public Actor GetCastingActor(bool isAlly)
+    public Actor GetCastingActor(bool isAlly = false)
     {
         List<Actor> actors = GetActors(isAlly);
         Actor cast = null;
@@ -3891,7 +3891,7 @@ public class Actor : BaseActor
         return cast;
     }
 
-    public Actor GetFrontmostActor(bool isAlly)
+    public Actor GetFrontmostActor(bool isAlly = false)
     {
         List<Actor> actors = new List<Actor>(GetActors(isAlly));
         Actor frontmostActor = null;
@@ -3925,7 +3925,7 @@ public class Actor : BaseActor
         return frontmostActor;
     }
 
-    public Actor GetRandomActor(bool isAlly)
+    public Actor GetRandomActor(bool isAlly = false)
     {
         List<Actor> actors = new List<Actor>(GetActors(isAlly));
         Actor target = null;
@@ -3947,7 +3947,7 @@ public class Actor : BaseActor
         return target;
     }
 
-    public Actor GetRearActor(bool isAlly, bool readyCheck = false)
+    public Actor GetRearActor(bool isAlly = false, bool readyCheck = false)
     {
         List<Actor> actors = new List<Actor>(GetActors(isAlly));
         Actor target = null;
@@ -3986,7 +3986,7 @@ public class Actor : BaseActor
         return target;
     }
 
-    public Actor GetMarkedActor(bool isAlly)
+    public Actor GetMarkedActor(bool isAlly = false)
     {
         List<Actor> actors = new List<Actor>(GetActors(isAlly));
         Actor target = null;
@@ -4014,7 +4014,7 @@ public class Actor : BaseActor
         return target;
     }
 
-    public Actor GetLowestHP(bool isAlly)
+    public Actor GetLowestHP(bool isAlly = false)
     {
         List<Actor> actors = new List<Actor>(GetActors(isAlly));
         Actor target = null;

@@ -181,7 +181,7 @@ public class ClearData {
     Debug.Log("Load clear data");
 
     string byteString = string.Empty;
-    bool succeed = SteamSave.LoadSave("ClearData", out byteString);
+    bool succeed = SteamSave.LoadSave("ClearData", ref byteString);
 
     Debug.Log("Byte string: " + byteString);
 

@@ -25,7 +25,7 @@ public class WraithBehaviour :AIBehaviour {
     }
 
     public void BehaviourUpdate(float deltaTime) {
-        var partners = m_actor.GetActors();
+        var partners = m_actor.GetActors(true);
         if (partners.Count>1) {
         }
         else {
@@ -67,7 +67,7 @@ public class WraithBehaviour :AIBehaviour {
             return;
         }
         if (m_actor.HealthPercentage <= 0.9f) {
-            var otherActors = m_actor.GetActors();
+            var otherActors = m_actor.GetActors(true);
             if(otherActors.Count == 1) {
                 m_actor.SetState(StateTypes.WraithChargeState);
             }

@@ -729,7 +729,7 @@ public class StageManager:MonoBehaviour
 
         StageProgress.HaveSpawnedMorale = false;
 
-        if (EventTypeList[0] == EventTypes.EventQuestion)
+        if (EventTypeList[0] == EventTypes.Cards)
         {
             StageProgress.CurrentGeneratedDistance += randomGenerator.Next(MinEventDistance, MaxEventDistance);
             EncounterList.Add(
@@ -840,7 +840,7 @@ public class StageManager:MonoBehaviour
         List<SideStoryCardType> affectedSideStoryCard = new List<SideStoryCardType>();
         foreach (KeyValuePair<SideStoryCardType, int> storyModifier in SidestoryModifier)
         {
-            if (storyModifier.Key != SideStoryCardType.NONE)
+            if (storyModifier.Key != SideStoryCardType.None)
             {
                 if (GeneralDataManager.SideStoryRecordDictionary.ContainsKey(storyModifier.Key))
                 {

@@ -35,7 +35,7 @@ public class SolarFlare : SkillReleaseState
         {
             m_actor.MotionModifier = 2.5f;
             m_actor.KnockbackModifier = 250;
-            var allyActors = m_actor.GetActors();
+            var allyActors = m_actor.GetActors(true);
             Debug.Log("count:" + allyActors.Count);
             var target = m_actor.GetRearActor();
             if (allyActors.Count <= 1 && target == null)

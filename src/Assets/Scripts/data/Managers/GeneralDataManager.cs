@@ -1073,7 +1073,7 @@ public class GeneralDataManager
 	{
 		CurrentStageChoice.Add(alignment);
 
-		if (alignment == AlignmentType.None)
+		if (alignment == AlignmentType.Neutral)
 		{
 			return;
 		}

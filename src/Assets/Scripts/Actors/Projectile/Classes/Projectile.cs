@@ -115,7 +115,7 @@ public class Projectile : BaseActor
 
     public void CheckCollision()
     {
-        if (StageManager.CurrentState == StageState.Retreat)
+        if (StageManager.CurrentState == StageState.EndingBattle)
         {
             DestroyToPool(1f);
             return;
@@ -151,7 +151,7 @@ public class Projectile : BaseActor
         bool isParry = false;
         if (enemyToDamage.States != null && enemyToDamage.States.ContainsKey(StateTypes.Parry) && enemyToDamage.BlockModifier == 0)
             isParry = true;
-        if (enemyToDamage.BlockState == BlockStateTypes.NotBlocking && enemyToDamage.BlockModifier == 0 || isParry)
+        if (enemyToDamage.BlockState == Actor.BlockStates.None && enemyToDamage.BlockModifier == 0 || isParry)
         {
             Reflect(enemyToDamage);
         }
@@ -162,7 +162,7 @@ public class Projectile : BaseActor
                 enemyToDamage.AddOrUpdateTraits(m_debuffTraits, m_debuffDuration, m_debuffChance, true);
             if (IsBlast)
             {
-                var actorList = new List<Actor>(enemyToDamage.GetActors());
+                var actorList = new List<Actor>(enemyToDamage.GetActors(true));
                 for (int i = actorList.Count - 1; i >= 0; i--)
                 {
                     if (actorList[i] == enemyToDamage)

@@ -13,7 +13,7 @@ public class Skull01 : Projectile
     {
         Targeting = TargetingType.rear;
         base.SetValue(actor, spawnPoint, isFinisher, speed);
-        var TargetActor = actor.GetRearActor(returnNull: true);
+        var TargetActor = actor.GetRearActor(readyCheck: true);
         if (TargetActor != null)
         {
             BattleManager.Instance.MarkSplashEffect(TargetActor);

@@ -23,8 +23,8 @@ public class ThroneFire : Projectile
         Actor = perfectBlockActor;
         IsEnemy = Actor.IsEnemy;
         m_enemyToDamage = Actor.GetFrontmostActor();
-        BattleManager.Instance.SetMagicJammer();
-        BattleManager.Instance.AllyLeader.SetUnloopedAnimation(BattleManager.Instance.AllyLeader.SpineAnimationList.Block);
+        BattleManager.Instance.SetMagicJammer(false);
+        BattleManager.Instance.AllyLeader.SetUnloopedAnimation(BattleManager.Instance.AllyLeader.SpineAnimationList.Block, StateTypes.Idle);
         BattleManager.Instance.DispelEffect(BattleManager.Instance.AllyLeader);
         m_enemyToDamage.AddOrUpdateTraits(TraitTypes.FireArmorBreak, 15, 100);
         BattleManager.Instance.FragileTraitVFX( m_enemyToDamage);

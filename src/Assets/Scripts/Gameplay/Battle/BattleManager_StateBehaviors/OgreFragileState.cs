@@ -16,7 +16,7 @@ public class OgreFragileState : BehaviourState
     protected void OgreFragileInitialize(params object[] parameters)
     {
         BattleManager.Instance.FragileTraitVFX(m_actor);
-        m_actor.AddOrUpdateTraits(TraitTypes.Fragile, 15f, 100, IsLocalTrait : true);
+        m_actor.AddOrUpdateTraits(TraitTypes.Fragile, 15f, 100);
         m_actor.BreakPointRechargeRate = 0;
         m_actor.SetState(StateTypes.Idle);
     }

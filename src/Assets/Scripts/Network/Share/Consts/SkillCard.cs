@@ -109,7 +109,7 @@ public class TriggerSkill {
 	public void ExecuteSkill(){
 		string nameToDisplay="d_"+skillNameToLocalize;
 		Debug.Log("skillNameToLocalize = "+skillNameToLocalize);
-		BattleManager.Instance.ShowSkillName(nameToDisplay);
+		BattleManager.Instance.ShowSkillName(nameToDisplay, false);
 
 		switch(SkillID)
 		{
@@ -299,9 +299,9 @@ public class TriggerSkill {
 
 		case TriggerSkillID.LastStand:
 
-			Actor sacrfice=BattleManager.Instance.Allies[0].GetRandomActor();
+			Actor sacrfice=BattleManager.Instance.Allies[0].GetRandomActor(true);
 
-			Actor target=BattleManager.Instance.Enemies[0].GetRandomActor();
+			Actor target=BattleManager.Instance.Enemies[0].GetRandomActor(true);
 			
 			sacrfice.MotionModifier=4f;
 
@@ -363,7 +363,7 @@ public class TriggerSkill {
 
 			AudioController.Play("cardbuff");
 
-			Actor caster=BattleManager.Instance.Allies[0].GetRearActor();
+			Actor caster=BattleManager.Instance.Allies[0].GetRearActor(true);
 			
 			caster.MotionModifier=2f;
 			int n = enemies1.Count;
@@ -500,7 +500,7 @@ public class TriggerSkill {
 						actors[i].AddOrUpdateTraits(TraitTypes.Frenzy,-2,100,true);
 					}
 					
-					actors[i].RemoveTraits();
+					actors[i].RemoveTraits(false);
 					
 					if(actors[i]!=null){
 						
@@ -545,7 +545,7 @@ public class TriggerSkill {
 
 			AudioController.Play("cardbuff");
 
-			caster2 = BattleManager.Instance.Allies[0].GetRearActor();
+			caster2 = BattleManager.Instance.Allies[0].GetRearActor(true);
 			caster2.MotionModifier=4f;
 			enemyToDamage=caster2.GetRandomActor();
 			if(enemyToDamage!=null){
@@ -578,7 +578,7 @@ public class TriggerSkill {
 			damageDelay.AppendInterval(0.65f);
 			
 			damageDelay.AppendCallback(()=>{
-				List<Actor> actorTohealList=caster2.GetActors();
+				List<Actor> actorTohealList=caster2.GetActors(true);
 				for(int i=0;i<actorTohealList.Count;i++){
 					if(actorTohealList[i]!=null){
 						actorTohealList[i].sb.HealAmount=Mathf.FloorToInt(damageAmount/actorTohealList.Count);

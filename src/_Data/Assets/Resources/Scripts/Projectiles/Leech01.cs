@@ -57,7 +57,7 @@ public class Leech01 : Projectile
                     actorList[i].AddOrUpdateTraits(TraitTypes.Shield, 10f);
             }
 
-            m_enemyToDamage.RemoveTraits();
+            m_enemyToDamage.RemoveTraits(true);
         };
 
     }

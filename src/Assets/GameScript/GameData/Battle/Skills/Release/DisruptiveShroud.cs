@@ -36,7 +36,7 @@ public class DisruptiveShroud : SkillReleaseState
 				enemies[i].CurrentATBPercentage = 0;
 				enemies[i].SetState(StateTypes.Flinch);
 			}
-			List<Actor> allies = m_actor.GetActors();
+			List<Actor> allies = m_actor.GetActors(true);
 			for (int i = 0; i < allies.Count; i++)
 			{
 				if (allies[i] != m_actor) allies[i].AddOrUpdateTraits(TraitTypes.Nethereal,10, 100);

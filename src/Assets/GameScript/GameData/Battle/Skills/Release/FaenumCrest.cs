@@ -55,7 +55,7 @@ public class FaenumCrest : SkillReleaseState
                 frontmostActor.GetDamage(m_actor, 1.0f, false, true, AttackType.Jotunn, true);
                 BattleManager.Instance.CrestHitEffect(frontmostActor);
             }
-			List<Actor> allies = m_actor.GetActors();
+			List<Actor> allies = m_actor.GetActors(true);
 			AudioController.Play("shield01");
 			for (int i = 0; i < allies.Count; i++)
 			{

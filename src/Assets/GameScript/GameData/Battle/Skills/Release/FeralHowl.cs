@@ -38,7 +38,7 @@ public class FeralHowl : SkillReleaseState
 		{
 			AudioController.Play("spiritwolf");
 			BattleManager.Instance.SpellActivateEffect(m_actor);
-			List<Actor> allies = m_actor.GetActors();
+			List<Actor> allies = m_actor.GetActors(true);
 			for (int i = 0; i < allies.Count; i++)
 			{
 				if (allies[i] == m_actor) continue;
@@ -56,7 +56,7 @@ public class FeralHowl : SkillReleaseState
 
 	public void AllOutAttack()
 	{
-        var allies = m_actor.GetActors();
+        var allies = m_actor.GetActors(true);
         var seq = DOTween.Sequence();
         BattleManager.Instance.SkillSequenceList.Add(seq);
         for (int i = 0; i < allies.Count; i++)

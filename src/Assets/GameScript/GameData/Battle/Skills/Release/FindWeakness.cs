@@ -30,7 +30,7 @@ public class FindWeakness : SkillReleaseState
 		if (m_actor.SkillRelease)
 		{
 			BattleManager.Instance.SpellActivateEffect(m_actor);
-			List<Actor> allies = m_actor.GetActors();
+			List<Actor> allies = m_actor.GetActors(true);
 			for (int i = 0; i < allies.Count; i++)
 			{
 				allies[i].AddOrUpdateTraits(TraitTypes.Focused,10, 100);

@@ -56,7 +56,7 @@ public class WarCry : SkillReleaseState
 			m_actor.DamageEnemy(TraitTypes.None, 0f, 1f, false, false, AttackType.None, string.Empty, false);
 			BattleManager.Instance.WarcryEffect(m_actor);
 			BattleManager.Instance.ShockwaveEffect(m_actor);
-			List<Actor> allies = m_actor.GetActors();
+			List<Actor> allies = m_actor.GetActors(true);
 			for (int i = 0; i < allies.Count; i++)
 			{
 				if (allies[i] != null)

@@ -24,7 +24,7 @@ public class MagicAbsorbState : BehaviourState
     {
         BattleManager.Instance.FragileTraitVFX(m_actor);
         AudioController.Play("fragile");
-        m_actor.AddOrUpdateTraits(TraitTypes.Fragile, -1f, 100, IsLocalTrait: true);
+        m_actor.AddOrUpdateTraits(TraitTypes.Fragile, -1f, 100);
         m_actor.SetUnloopedAnimation(m_actor.SpineAnimationList.IdleToSideStepFront, m_actor.SpineAnimationList.SkillCast);
         BattleManager.Instance.SetMagicJammer(true, false);
 
@@ -59,7 +59,7 @@ public class MagicAbsorbState : BehaviourState
                 Actor minotaur = BattleManager.Instance.SummonEnemyCharacter(CharacterTypes.HydraSpawn,
                     new Vector3(BattleManager.Instance.EnemySideStepMax + 500f, 0, -30f),
                     new Vector3(BattleManager.Instance.EnemySideStepMax - 50f, 0, -30),
-                    BattleState: 0, Scale: 1.0f);
+                    xScaling: 1.0f);
                 minotaur.IsReinforcement = true;
             }
         }

@@ -23,8 +23,8 @@ public class ManticoreHurtState : BehaviourState
         m_castTimer = new RGTimer(0.2f,
         () =>
         {
-            m_actor.GetDamage(m_actor, 1f, isMagic: false, isHealer: false, attackType: AttackType.Sword, isCosmetic: true);
-            m_actor.AddOrUpdateTraits(TraitTypes.Venom, 10f, 100, IsLocalTrait: true);
+            m_actor.GetDamage(m_actor, 1f, attackType: AttackType.Sword);
+            m_actor.AddOrUpdateTraits(TraitTypes.Venom, 10f, 100);
         }
         , false);
 

@@ -35,7 +35,7 @@ public class SpellBarrage : SkillReleaseState
     }
     public void AllOutAttack()
     {
-        List<Actor> allies = m_actor.GetActors();
+        List<Actor> allies = m_actor.GetActors(true);
         Sequence seq = DOTween.Sequence();
         BattleManager.Instance.SkillSequenceList.Add(seq);
 

@@ -39,7 +39,7 @@ public class Spellbound : SkillReleaseState
     }
     public void MagicAssault()
     {
-        List<Actor> allies = m_actor.GetActors();
+        List<Actor> allies = m_actor.GetActors(true);
         Sequence seq = DOTween.Sequence();
         BattleManager.Instance.SkillSequenceList.Add(seq);
 

@@ -33,7 +33,7 @@ public class SteelHeart : SkillReleaseState
         {
             BattleManager.Instance.SpellActivateEffect(m_actor);
 
-            List<Actor> allies = m_actor.GetActors();
+            List<Actor> allies = m_actor.GetActors(true);
 
             AudioController.Play("attackbuff02");
 

@@ -34,7 +34,7 @@ public class TarquiniusShield : SkillReleaseState
         {
             BattleManager.Instance.SpellActivateEffect(m_actor);
 
-            List<Actor> allies = m_actor.GetActors();
+            List<Actor> allies = m_actor.GetActors(true);
 
             AudioController.Play("shield01");
 

@@ -462,7 +462,7 @@ public class QuestionPopup : MonoBehaviour {
             }
             Instance.cards.Clear();
             StageManager.DestroyCurrentEvent();
-            if (GeneralDataManager.Instance.CurrentStageID == StageID.SIDE_01_EP5 && Instance.ReinforcementCard)
+            if (GeneralDataManager.Instance.CurrentStageID == StageID.NPS0050 && Instance.ReinforcementCard)
             {
                 for (int i = 0; i < BattleManager.Instance.Allies.Count; i++)
                 {

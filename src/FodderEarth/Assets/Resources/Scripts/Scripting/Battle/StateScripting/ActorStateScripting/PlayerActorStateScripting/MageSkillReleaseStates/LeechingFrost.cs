@@ -46,7 +46,7 @@ public class LeechingFrost : SkillReleaseState
             AudioController.Play("spell_charge01");
             m_actor.MotionModifier = 1.25f;
             m_actor.KnockbackModifier = 150;
-            List<Actor> enemies = m_actor.GetActors();
+            List<Actor> enemies = m_actor.GetActors(false);
             BattleManager.Instance.LeechWaveEffect(m_actor, false);
 
             Sequence damageDelay = DOTween.Sequence();
@@ -61,7 +61,7 @@ public class LeechingFrost : SkillReleaseState
                     Actor target = enemies[i];
                     if (target != null)
                     {
-                        List<Actor> targetAllies = target.GetActors();
+                        List<Actor> targetAllies = target.GetActors(true);
                         m_actor.AddOrUpdateTraits(TraitTypes.Coatslow, -2, 75, false);
                         m_actor.AddOrUpdateTraits(TraitTypes.CoatCripple, -2, 75, false);
                         if (target.Traits.ContainsKey(TraitTypes.Aegis) && target != null)

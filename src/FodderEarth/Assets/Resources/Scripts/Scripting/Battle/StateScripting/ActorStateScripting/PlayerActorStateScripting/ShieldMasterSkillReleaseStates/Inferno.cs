@@ -47,7 +47,7 @@ public class Inferno : SkillReleaseState
             BattleManager.Instance.SpellUnblockableActivateEffect(m_actor);
             AudioController.Play("spell_charge01");
             m_actor.MotionModifier = 1.0f;
-            List<Actor> enemies = m_actor.GetActors();
+            List<Actor> enemies = m_actor.GetActors(false);
             BattleManager.Instance.InfernoEffect(m_actor, false);
             AudioController.Play("inferno");
 

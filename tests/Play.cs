@@ -1,0 +1,33 @@
+using System;
+using System.IO;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+
+// Starts the game in-process as the host does, with a save folder of its own.
+public sealed class Play : IDisposable
+{
+    public readonly string DataFolder = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
+
+    public Play(int seed = 1)
+    {
+        GameHost.Boot(DataFolder, seed);
+    }
+
+    public string Scene => SceneManager.GetActiveScene().name;
+
+    // Steps until `scene` is loaded and its loading screen is gone.
+    public void WaitForScene(string scene, int maxFrames = 3000)
+    {
+        if (!GameHost.StepUntil(() => Scene == scene && !LoadingManager.Instance.IsLoadingLevel, maxFrames))
+            throw new Exception("scene " + scene + " not reached; at " + Scene);
+    }
+
+    public void Press(KeyCode key, int frames = 1) => GameHost.Press(key, frames);
+
+    public void Wait(float seconds) => GameHost.Step((int)(seconds * 60f));
+
+    public void Dispose()
+    {
+        try { Directory.Delete(DataFolder, true); } catch (IOException) { }
+    }
+}

@@ -1,0 +1,58 @@
+using UnityEngine;
+using Xunit;
+
+public class StartTests
+{
+    [Fact]
+    public void BootLoadsTheDataAndShowsTheTitle()
+    {
+        using var play = new Play();
+        GameHost.Step();
+        Assert.Equal("StartingScene", play.Scene);
+        Assert.NotEmpty(CharacterDataManager.Data);
+        Assert.NotEmpty(StageDataManager.Data);
+        play.WaitForScene("TitleScene");
+    }
+
+    [Fact]
+    public void ConfirmOnTheTitleGoesToTheStoryChoiceWhileNoStoryIsChosen()
+    {
+        using var play = new Play();
+        play.WaitForScene("TitleScene");
+        play.Press(KeyCode.Return);
+        Assert.Equal("TitleScene", play.Scene); // the title fades in before it takes a key
+        play.Wait(2.5f);
+        play.Press(KeyCode.Return);
+        play.WaitForScene(ConstantVariables.SceneName_CharacterSelectionScene);
+    }
+
+    [Fact]
+    public void StoryChoiceSetsTheVersionAndShowsTheMainMenu()
+    {
+        using var play = new Play();
+        play.WaitForScene("TitleScene");
+        play.Wait(2.5f);
+        play.Press(KeyCode.Return);
+        play.WaitForScene(ConstantVariables.SceneName_CharacterSelectionScene);
+        play.Wait(1.5f);
+        play.Press(KeyCode.RightArrow);
+        play.Press(KeyCode.Return);
+        play.WaitForScene(ConstantVariables.SceneName_MainMenuScene);
+        Assert.Equal(GameVersion.Legate, GeneralDataManager.Instance.Version);
+        Assert.Contains("New Game", GameHost.Screen());
+    }
+
+    [Fact]
+    public void CancelOnTheStoryChoiceGoesBackToTheTitle()
+    {
+        using var play = new Play();
+        play.WaitForScene("TitleScene");
+        play.Wait(2.5f);
+        play.Press(KeyCode.Return);
+        play.WaitForScene(ConstantVariables.SceneName_CharacterSelectionScene);
+        play.Wait(1.5f);
+        play.Press(KeyCode.Escape);
+        play.WaitForScene("TitleScene");
+        Assert.Equal(GameVersion.None, GeneralDataManager.Instance.Version);
+    }
+}
