@@ -7,6 +7,8 @@ public static class Prefabs
     public static void Register()
     {
         Resources.RegisterFactory("AudioController", () => new GameObject("AudioController", typeof(AudioController)));
+        BattlePrefabs.Register();
+        EventPrefabs.Register();
     }
 
     // The placeholder skeleton every character uses.

@@ -14,6 +14,9 @@ public static class Scenes
         SceneManager.RegisterScene(ConstantVariables.SceneName_CharacterSelectionScene, CharacterSelectionScene);
         SceneManager.RegisterScene(ConstantVariables.SceneName_MainMenuScene, MainMenuScene);
         SceneManager.RegisterScene(ConstantVariables.SceneName_MainMenuScenePC, MainMenuScene);
+        StageScene.Register();
+        MapScene.Register();
+        SceneManager.RegisterScene("CreditScene", () => { }); // the first commit holds no code for the credits
     }
 
     // An inactive root: its components get their fields before Awake, as in a scene file.

@@ -35,19 +35,7 @@ namespace UnityEngine
                 if (!b.m_started && b.m_enableSent && !b.m_destroyed)
                 {
                     b.m_started = true;
-                    MethodInfo start = FindMessage(b.GetType(), "Start");
-                    if (start != null && typeof(IEnumerator).IsAssignableFrom(start.ReturnType))
-                    {
-                        IEnumerator routine = (IEnumerator)Call(b, start, null);
-                        if (routine != null)
-                        {
-                            StartCoroutine(b, routine, "Start");
-                        }
-                    }
-                    else
-                    {
-                        Send(b, "Start");
-                    }
+                    Send(b, "Start");
                 }
             }
             foreach (MonoBehaviour b in behaviours)
@@ -87,7 +75,6 @@ namespace UnityEngine
             Resources.ResetAll();
             SceneManagement.SceneManager.ResetAll();
             PlayerPrefs.ResetAll();
-            Camera.main = null;
         }
 
         // Marks an object and its components destroyed (Unity-null) without any message.
@@ -185,7 +172,8 @@ namespace UnityEngine
             return m != null && m.DeclaringType != typeof(MonoBehaviour) ? m : null;
         }
 
-        // Sends a message; engine messages (no argument given) only reach parameterless methods.
+        // Sends a message; without an argument it only reaches a parameterless method. A message that
+        // returns an IEnumerator (`IEnumerator Start()`) runs as a coroutine.
         internal static void Send(MonoBehaviour target, string name, object arg = null, bool withArg = false)
         {
             MethodInfo m = FindMessage(target.GetType(), name);
@@ -199,7 +187,7 @@ namespace UnityEngine
                 return;
             }
             object result = Call(target, m, ps.Length == 0 ? null : new object[] { arg ?? (ps[0].ParameterType.IsValueType ? Activator.CreateInstance(ps[0].ParameterType) : null) });
-            if (result is IEnumerator routine && name != "Awake" && name != "Update" && name != "LateUpdate")
+            if (result is IEnumerator routine)
             {
                 StartCoroutine(target, routine, name);
             }

@@ -20,27 +20,20 @@ namespace UnityEngine
 
     public class Camera : Behaviour
     {
-        private static Camera s_main;
-
-        // The first enabled camera tagged "MainCamera" (as Unity), else the one last set.
+        // The first enabled camera tagged "MainCamera", as Unity.
         public static Camera main
         {
             get
             {
-                if (s_main != null && s_main.isActiveAndEnabled)
-                {
-                    return s_main;
-                }
-                foreach (Camera c in Object.FindObjectsOfType<Camera>())
+                foreach (Camera c in FindObjectsOfType<Camera>())
                 {
                     if (c.enabled && c.CompareTag("MainCamera"))
                     {
                         return c;
                     }
                 }
-                return s_main;
+                return null;
             }
-            internal set { s_main = value; }
         }
 
         public float orthographicSize { get; set; } = 5f;
@@ -65,7 +58,7 @@ namespace UnityEngine
             {
                 if (m_material == null || m_material.m_owner != this)
                 {
-                    m_material = m_material != null ? new Material(m_material) : new Material((Shader)null);
+                    m_material = m_material != null ? new Material(m_material) : new Material();
                     m_material.m_owner = this;
                 }
                 return m_material;
@@ -137,7 +130,7 @@ namespace UnityEngine
             name = source.name;
         }
 
-        private Material()
+        public Material()
         {
         }
 
@@ -184,15 +177,6 @@ namespace UnityEngine
 
     public class Texture2D : Texture
     {
-        public Texture2D(int width, int height)
-        {
-            this.width = width;
-            this.height = height;
-        }
-
-        private Texture2D()
-        {
-        }
     }
 
     // A sprite's size in world units is its rect over pixelsPerUnit (a placeholder's is zero).

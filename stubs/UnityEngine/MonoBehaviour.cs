@@ -1,8 +1,7 @@
 // Stand-in for the Unity engine (UnityEngine): MonoBehaviour with its messages (sent by EngineLoop
-// through reflection), coroutines and their yield instructions, Invoke.
+// through reflection), coroutines and their yield instructions, AsyncOperation.
 using System;
 using System.Collections;
-using System.Collections.Generic;
 using System.Reflection;
 
 namespace UnityEngine
@@ -171,17 +170,11 @@ namespace UnityEngine
 
     public class AsyncOperation : YieldInstruction
     {
-        private bool m_allowSceneActivation = true;
-
         public bool isDone { get; internal set; }
 
         public float progress { get; internal set; }
 
-        public bool allowSceneActivation
-        {
-            get { return m_allowSceneActivation; }
-            set { m_allowSceneActivation = value; }
-        }
+        public bool allowSceneActivation { get; set; } = true;
 
         internal void Complete()
         {

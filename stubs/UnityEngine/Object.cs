@@ -225,21 +225,20 @@ namespace UnityEngine
                 {
                     CopyFields(pair.Key, pair.Value, map);
                 }
+                root.name = source.name + "(Clone)";
+                if (parent != null)
+                {
+                    root.transform.SetParent(parent, worldStays);
+                }
+                if (pose != null)
+                {
+                    root.transform.position = pose.Position;
+                    root.transform.rotation = pose.Rotation;
+                }
             }
             finally
             {
                 EngineLoop.s_cloning--;
-            }
-            root.name = source.name + "(Clone)";
-            Transform t = root.transform;
-            if (parent != null)
-            {
-                t.SetParent(parent, worldStays);
-            }
-            if (pose != null)
-            {
-                t.position = pose.Position;
-                t.rotation = pose.Rotation;
             }
             root.RefreshTree();
             return original is GameObject ? root : map[original];
