@@ -82,18 +82,38 @@ public static class GameHost
         return true;
     }
 
-    // The game keeps its state in statics (singletons, caches); a new start clears them as a new process would.
+    // The game keeps its state in statics (singletons, caches); a new start gives them back the values their
+    // initializers gave in this process (a class initializer runs once only), collections copied anew.
+    static Dictionary<FieldInfo, object> s_initial;
+
     static void ResetGameStatics()
     {
+        bool first = s_initial == null;
+        if (first)
+            s_initial = new Dictionary<FieldInfo, object>();
         foreach (Type t in typeof(LoadingManager).Assembly.GetTypes())
         {
             if (t.Name.Contains('<') || t.IsGenericTypeDefinition || (t.Namespace ?? "").StartsWith("UnityEngine"))
                 continue;
+            if (first)
+                System.Runtime.CompilerServices.RuntimeHelpers.RunClassConstructor(t.TypeHandle);
             foreach (FieldInfo f in t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                if (!f.IsLiteral && !f.IsInitOnly && !f.Name.Contains('<'))
-                    f.SetValue(null, f.FieldType.IsValueType ? Activator.CreateInstance(f.FieldType) : null);
-            if (t.TypeInitializer != null)
-                t.TypeInitializer.Invoke(null, null);
+            {
+                if (f.IsLiteral || f.IsInitOnly || f.Name.Contains('<'))
+                    continue;
+                if (first)
+                    s_initial[f] = Copy(f.GetValue(null));
+                f.SetValue(null, Copy(s_initial[f]));
+            }
         }
+    }
+
+    static object Copy(object value)
+    {
+        if (value is Array array)
+            return array.Clone();
+        if (value is System.Collections.IEnumerable && !(value is string) && value.GetType().IsGenericType)
+            return Activator.CreateInstance(value.GetType(), value);
+        return value;
     }
 }
