@@ -655,7 +655,7 @@ public partial class BattleManager : MonoBehaviour
 
     public void UseOverdrive(OverdriveAlligntment type)
     {
-        if (type == OverdriveAlligntment.None)
+        if (type == OverdriveAlligntment.Up)
             UpODGauge = 0;
         else if (type == OverdriveAlligntment.Center)
             MainODGauge = 0;

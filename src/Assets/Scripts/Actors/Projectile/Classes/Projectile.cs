@@ -151,7 +151,7 @@ public class Projectile : BaseActor
         bool isParry = false;
         if (enemyToDamage.States != null && enemyToDamage.States.ContainsKey(StateTypes.Parry) && enemyToDamage.BlockModifier == 0)
             isParry = true;
-        if (enemyToDamage.BlockState == Actor.BlockStates.None && enemyToDamage.BlockModifier == 0 || isParry)
+        if (enemyToDamage.BlockState == Actor.BlockStates.Perfect && enemyToDamage.BlockModifier == 0 || isParry)
         {
             Reflect(enemyToDamage);
         }
