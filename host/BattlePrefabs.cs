@@ -35,6 +35,7 @@ public static class BattlePrefabs
         Resources.RegisterFactory("Prefabs/DialoguePopup", () => Blank<DialoguePopup>(typeof(DialogueWriter)));
         Resources.RegisterFactory("Prefabs/DialoguePortraitManager", () => Blank<DialoguePortraitManager>());
         Resources.RegisterFactory("Prefabs/Events/Card", () => Blank<SolutionCard>());
+        Resources.RegisterFactory("Prefabs/TutorialPopup", () => Blank<TutorialPopup>(typeof(UISprite)));
     }
 
     static GameObject Blank<T>(params Type[] deep) where T : Component

@@ -32,7 +32,7 @@ public static class StageScene
         Fill.Make<CameraFocusOnActor>("CameraFocusOnActor", shake.transform);
 
         GameObject stage = Fill.Object("StageManager", root.transform);
-        stage.AddComponent<StageManager>();
+        stage.AddComponent<StageManager>().RunningSpeed = 200f; // the ground's speed, as the enemies' LayerItem scroll at it
         stage.AddComponent<BackgroundMovementManager>();
         var ground = stage.AddComponent<GroundManager>();
         ground.HideableObject = new Renderer[] { Fill.Make<MeshRenderer>("Ground", stage.transform) };

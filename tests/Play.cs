@@ -22,6 +22,22 @@ public sealed class Play : IDisposable
             throw new Exception("scene " + scene + " not reached; at " + Scene);
     }
 
+    // Starts a new game of `version` as the main menu's New Game does (no save), with the `cleared` stages
+    // as a save would have them, and waits for its first stage.
+    public void NewGame(GameVersion version, params StageID[] cleared)
+    {
+        WaitForScene("TitleScene");
+        GeneralDataManager.Instance.Version = version;
+        GeneralDataManager.Instance.SetDefaultGeneralData(GameDifficulty.Normal);
+        foreach (StageID stage in cleared)
+        {
+            GeneralDataManager.Instance.ClearedStageID.Add(stage);
+            GeneralDataManager.Instance.ClearedStageGrade.Add(StageGrade.NONE);
+        }
+        LoadingManager.Instance.PreLoadLevel("StageScene");
+        WaitForScene("StageScene");
+    }
+
     public void Press(KeyCode key, int frames = 1) => GameHost.Press(key, frames);
 
     public void Wait(float seconds) => GameHost.Step((int)(seconds * 60f));

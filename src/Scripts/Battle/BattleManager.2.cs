@@ -285,7 +285,7 @@ public partial class BattleManager : MonoBehaviour
         {
             objRef.sb.gameObject.SetActive(true);
 
-            if (!objRef.IsEnemy && objRef.PlayerTroopInput >= Actor.PlayerTroopInputs.Triangle)
+            if (!objRef.IsEnemy && objRef.PlayerTroopInput > Actor.PlayerTroopInputs.Triangle)
             {
                 if (BreakMode)
                 {

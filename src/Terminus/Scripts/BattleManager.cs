@@ -320,13 +320,13 @@ public partial class BattleManager : MonoBehaviour {
 		Debug.Log("Enemies count : "+Enemies.Count);
 		for(int i=Enemies.Count-1; i>=0; i--){
 			Debug.Log("removing " +Enemies[i]);
-			RemoveCharacter(Enemies[i], 0f);
+			RemoveCharacter(Enemies[i], 0f, false);
 		}
 
 		Debug.Log("Allies count : "+Allies.Count);
 		for(int i=Allies.Count-1; i>=0; i--){
 			Debug.Log("removing "+ Allies[i]);
-			RemoveCharacter(Allies[i], 0f);
+			RemoveCharacter(Allies[i], 0f, false);
 		}
 	}
 	public void PauseGame(){

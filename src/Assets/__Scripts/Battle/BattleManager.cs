@@ -297,7 +297,7 @@ public partial class BattleManager : MonoBehaviour {
 		}
 		if (Enemies.Count > 0) {
 			for (int i = Enemies.Count - 1; i >= 0; i--) {
-				RemoveCharacter(Enemies[i], 3, true);
+				RemoveCharacter(Enemies[i], 3, continueStage);
 			}
 		}
 		SetBreakMode(false);

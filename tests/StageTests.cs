@@ -1,0 +1,220 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+public class StageTests
+{
+    static BattleManager Battle => BattleManager.Instance;
+
+    static bool Attacking(Actor a) => a.CurrentState == a.States[StateTypes.Attack] || a.CurrentState == a.States[StateTypes.Combo] || a.CurrentState == a.States[StateTypes.Finisher];
+
+    static void WaitForBattle() => Assert.True(GameHost.StepUntil(() => StageManager.CurrentState == StageState.EngageBattle));
+
+    // The troops attack in turn until the battle (or the dialogue's wait) is over.
+    static void Fight(Play play, System.Func<bool> over)
+    {
+        for (int i = 0; i < 500 && !over(); i++)
+        {
+            play.Press(KeyCode.L);
+            GameHost.Step(10);
+            play.Press(KeyCode.K);
+            GameHost.Step(10);
+        }
+        Assert.True(over());
+    }
+
+    static void ConfirmUntil(Play play, System.Func<bool> done)
+    {
+        for (int i = 0; i < 100 && !done(); i++)
+        {
+            play.Press(KeyCode.Return);
+            GameHost.Step(20);
+        }
+        Assert.True(done());
+    }
+
+    // The battle tutorial opens as the boss battle starts; ACTION_1 on its last page closes it.
+    static void CloseTutorial(Play play)
+    {
+        Assert.True(GameHost.StepUntil(() => TutorialPopup.IsPlaying && TutorialPopup.Instance.gameObject.activeSelf, 120));
+        for (int i = 0; i < 5 && TutorialPopup.IsPlaying; i++)
+        {
+            play.Press(KeyCode.RightArrow);
+            play.Press(KeyCode.I);
+        }
+        Assert.False(TutorialPopup.IsPlaying);
+    }
+
+    static void KillLeaderAndWaitForMenu()
+    {
+        Battle.AllyLeader.Health = 0;
+        Assert.True(GameHost.StepUntil(() => Battle.IsGameOver && Battle.IsReadInput));
+        GameHost.Step(150);
+    }
+
+    [Fact]
+    public void NewGameFromTheMenuSummonsThePartyRunsAndMeetsTheFirstBattle()
+    {
+        using var play = new Play();
+        play.WaitForScene("TitleScene");
+        play.Wait(2.5f);
+        play.Press(KeyCode.Return);
+        play.WaitForScene(ConstantVariables.SceneName_CharacterSelectionScene);
+        play.Wait(1.5f);
+        play.Press(KeyCode.Return);
+        play.WaitForScene(ConstantVariables.SceneName_MainMenuScene);
+        play.Wait(2f);
+        play.Press(KeyCode.Return);
+        play.WaitForScene("StageScene");
+
+        Assert.Equal(StageID.NPI0010, StageManager.Instance.StageID);
+        Assert.Equal(CharacterTypes.Princess, Battle.AllyLeader.BaseStats.CharacterType);
+        Assert.Equal(new[] { CharacterTypes.Longinus, CharacterTypes.Apollon }, Battle.Allies.Select(a => a.BaseStats.CharacterType));
+        Assert.All(Battle.AllActors, a => Assert.IsType<RunningState>(a.CurrentState));
+        float distance = BackgroundMovementManager.Instance.DistanceTraveled;
+        GameHost.Step(30);
+        Assert.True(BackgroundMovementManager.Instance.DistanceTraveled > distance);
+        Assert.IsType<BattleEventEncounter>(Assert.Single(StageManager.EncounterList));
+
+        WaitForBattle();
+        Assert.Equal(new[] { CharacterTypes.SoldierMeleeA, CharacterTypes.SoldierMeleeA, CharacterTypes.SoldierBowA }, Battle.Enemies.Select(e => e.BaseStats.CharacterType));
+        Assert.Equal(0f, BackgroundMovementManager.Instance.Speed);
+    }
+
+    [Fact]
+    public void TroopPressesInTheComboWindowChainComboAndFinisherAndTheHitsDealTheirDamage()
+    {
+        using var play = new Play();
+        play.NewGame(GameVersion.Legate);
+        WaitForBattle();
+        GameHost.Step(30);
+        Actor longinus = Battle.Allies[0];
+        Actor target = longinus.GetFrontmostActor();
+        int health = target.Health;
+
+        play.Press(KeyCode.L);
+        Assert.Same(longinus.States[StateTypes.Attack], longinus.CurrentState);
+        GameHost.Step(20);
+        play.Press(KeyCode.L);
+        Assert.True(GameHost.StepUntil(() => longinus.CurrentState == longinus.States[StateTypes.Combo], 30));
+        GameHost.Step(18);
+        play.Press(KeyCode.L);
+        Assert.True(GameHost.StepUntil(() => longinus.CurrentState == longinus.States[StateTypes.Finisher], 30));
+
+        Assert.True(GameHost.StepUntil(() => target.Health < health, 120));
+        int dealt = health - target.Health;
+        Assert.Contains(target.sb.GetComponentsInChildren<UILabel>(), l => l.text == (-dealt).ToString());
+        // The same hit again, as the projectile dealt it: the chain it grew taken back, its critical roll kept.
+        Battle.ChainModifier -= 0.01f;
+        float rate = longinus.CriticalRate;
+        longinus.CriticalRate = 0f;
+        Assert.Equal(dealt, SolneraUtilities.CalculateDamage(target, longinus, 1f, target.LastDamageReceivedModifier > 1f));
+        longinus.CriticalRate = rate;
+    }
+
+    [Fact]
+    public void BlockInThePerfectWindowTakesNoDamageGivesAPAndTheNextPressLinks()
+    {
+        using var play = new Play();
+        play.NewGame(GameVersion.Legate);
+        WaitForBattle();
+        Assert.True(GameHost.StepUntil(() => Battle.Enemies.Any(e => !e.IsRanged && Attacking(e))));
+        play.Press(KeyCode.K); // Winchester spends an action point
+        GameHost.Step(5);
+        float[] health = Battle.Allies.Select(a => (float)a.Health).ToArray();
+        float winchesterAP = Battle.Allies[1].CurrentATBPercentage;
+
+        Input.SetKey(KeyCode.Space, true);
+        Assert.True(GameHost.StepUntil(() => Battle.AttackLink, 30));
+        Actor blocker = Assert.Single(Battle.PerfectBlockActor);
+        Assert.Equal(health, Battle.Allies.Select(a => (float)a.Health));
+        Assert.True(Battle.Allies[1].CurrentATBPercentage >= winchesterAP + 100f);
+
+        Actor linker = Battle.Allies.First(a => a != blocker);
+        play.Press(linker.PlayerTroopInput == Actor.PlayerTroopInputs.Circle ? KeyCode.L : KeyCode.K);
+        Input.SetKey(KeyCode.Space, false);
+        Assert.Same(linker.States[StateTypes.LinkAttack], linker.CurrentState);
+    }
+
+    [Fact]
+    public void TheLastEnemyEndsTheBattleAndTheBossEndsTheStageWithItsResult()
+    {
+        using var play = new Play();
+        play.NewGame(GameVersion.Legate);
+        WaitForBattle();
+        Fight(play, () => StageManager.CurrentState != StageState.EngageBattle);
+        Assert.True(GameHost.StepUntil(() => StageManager.CurrentState == StageState.Running, 600));
+        Assert.IsType<UpgradeEventEncounter>(Assert.Single(StageManager.EncounterList));
+
+        Assert.True(GameHost.StepUntil(() => StageManager.CurrentState == StageState.EventDialogue, 3000));
+        Assert.IsType<BattleEventEncounter>(Assert.Single(StageManager.EncounterList));
+        Assert.NotNull(Battle.EnemyLeader);
+        ConfirmUntil(play, () => StageManager.CurrentState == StageState.EngageBattle);
+        CloseTutorial(play);
+        Fight(play, () => Battle.EnemyLeader == null || Battle.EnemyLeader.Health <= 0);
+        Assert.True(GameHost.StepUntil(() => StageManager.CurrentState == StageState.EventDialogue, 600));
+        ConfirmUntil(play, () => StageManager.CurrentState != StageState.EventDialogue);
+
+        Assert.True(GameHost.StepUntil(() => Battle.IsStageClear && Battle.IsReadInput, 1200));
+        var data = GeneralDataManager.Instance;
+        Assert.Contains(StageID.NLI0010, data.ClearedStageID);
+        Assert.Contains(StageID.NLI0020, data.UnlockedStageID);
+        Assert.NotEqual(StageGrade.NONE, data.ClearedStageGrade[data.ClearedStageID.IndexOf(StageID.NLI0010)]);
+        Assert.Single(data.GemData);
+        Assert.Contains("UI_rank_shield_" + Battle.OverallGrade, GameHost.Screen());
+        play.Press(KeyCode.Return);
+        Assert.True(GameHost.StepUntil(() => LoadingManager.Instance.IsLoadingLevel, 120));
+        Assert.Equal("MapSceneLegate", LoadingManager.Instance.levelToGo);
+    }
+
+    [Fact]
+    public void TheLeadersDeathOnTheFirstStageOffersRetryWhichStartsTheStageAgain()
+    {
+        using var play = new Play();
+        play.NewGame(GameVersion.Legate);
+        WaitForBattle();
+        KillLeaderAndWaitForMenu();
+        string screen = GameHost.Screen();
+        Assert.Contains("Retry", screen);
+        Assert.DoesNotContain("Checkpoint", screen);
+
+        play.Press(KeyCode.Return);
+        Assert.True(GameHost.StepUntil(() => BattleManager.Instance != Battle || !Battle.IsGameOver));
+        play.WaitForScene("StageScene");
+        Assert.False(Battle.IsGameOver);
+        Assert.Equal(3, Battle.AllActors.Count);
+    }
+
+    [Fact]
+    public void DefeatInTheBossBattleOfAClearedStageOffersTheCheckpointAndTheMap()
+    {
+        using var play = new Play();
+        play.NewGame(GameVersion.Legate, StageID.NLI0010);
+        WaitForBattle();
+        Fight(play, () => StageManager.CurrentState != StageState.EngageBattle);
+        Assert.True(GameHost.StepUntil(() => StageManager.CurrentState == StageState.EventDialogue, 4000));
+        ConfirmUntil(play, () => StageManager.CurrentState == StageState.EngageBattle);
+        CloseTutorial(play);
+        Assert.True(CheckpointManager.CheckpointReached);
+        int[] party = Battle.Allies.Select(a => a.Health).ToArray();
+
+        KillLeaderAndWaitForMenu();
+        string screen = GameHost.Screen();
+        Assert.Contains("Retry", screen);
+        Assert.Contains("Map", screen);
+        Assert.Contains("Checkpoint", screen);
+        play.Press(KeyCode.Return); // the cursor starts on the checkpoint
+        Assert.True(GameHost.StepUntil(() => !Battle.IsGameOver, 600));
+        Assert.Equal(StageState.EngageBattle, StageManager.CurrentState);
+        Assert.Equal(party, Battle.Allies.Select(a => a.Health));
+        Assert.Equal(2, Battle.Enemies.Count);
+        Assert.True(Battle.AllyLeader.Health > 0);
+
+        KillLeaderAndWaitForMenu();
+        play.Press(KeyCode.DownArrow);
+        play.Press(KeyCode.DownArrow);
+        play.Press(KeyCode.Return);
+        Assert.True(GameHost.StepUntil(() => LoadingManager.Instance.IsLoadingLevel, 60));
+        Assert.Equal("MapSceneLegate", LoadingManager.Instance.levelToGo);
+    }
+}
