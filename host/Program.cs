@@ -63,7 +63,8 @@ public static class Program
             if (screens.Contains(GameHost.Frame))
                 Console.Write("[Screen] frame " + GameHost.Frame + "\n" + GameHost.Screen());
         }
-        Console.Write("[Screen] frame " + GameHost.Frame + (EngineLoop.QuitRequested ? " (quit)" : "") + "\n" + GameHost.Screen());
+        if (!screens.Contains(GameHost.Frame))
+            Console.Write("[Screen] frame " + GameHost.Frame + (EngineLoop.QuitRequested ? " (quit)" : "") + "\n" + GameHost.Screen());
         return 0;
     }
 }
