@@ -65,15 +65,11 @@ public static class BattlePrefabs
     {
         GameObject go = Fill.Object("StatusBar");
         var bar = Fill.Blank(go.AddComponent<StatusBar>(), null, typeof(HPSlider));
-        Follow(bar, "HealthBarBackground", "HealthBar");
+        // The trailing bar follows the health bar (both private fields, set in the prefab).
+        const BindingFlags field = BindingFlags.Instance | BindingFlags.NonPublic;
+        var trail = (HPSlider)typeof(StatusBar).GetField("HealthBarBackground", field).GetValue(bar);
+        trail.HPBar = (UIWidget)typeof(StatusBar).GetField("HealthBar", field).GetValue(bar);
         return go;
-    }
-
-    // A trailing HP bar (HPSlider in field `slider` of `owner`) follows the bar in field `bar`.
-    public static void Follow(Component owner, string slider, string bar)
-    {
-        const BindingFlags all = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
-        ((HPSlider)owner.GetType().GetField(slider, all).GetValue(owner)).HPBar = (UIWidget)owner.GetType().GetField(bar, all).GetValue(owner);
     }
 
     // The character's skeleton; each animation name of the list plays the animation of that name,
@@ -87,8 +83,7 @@ public static class BattlePrefabs
         var list = skeleton.gameObject.AddComponent<SpineAnimationList>();
         foreach (FieldInfo f in typeof(SpineAnimationList).GetFields())
             f.SetValue(list, f.Name);
-        CharacterData data = CharacterDataManager.Data != null && CharacterDataManager.Data.TryGetValue(type, out CharacterData d) ? d : null;
-        if (data != null && data.isRanged)
+        if (CharacterDataManager.Data.TryGetValue(type, out CharacterData data) && data.isRanged)
         {
             list.Attack = "AttackRange";
             list.Combo = "ComboRange";

@@ -182,7 +182,8 @@ public class StageTests
         Assert.True(GameHost.StepUntil(() => BattleManager.Instance != Battle || !Battle.IsGameOver));
         play.WaitForScene("StageScene");
         Assert.False(Battle.IsGameOver);
-        Assert.Equal(3, Battle.AllActors.Count);
+        Assert.Equal(2, Battle.Allies.Count);
+        Assert.Equal(StageState.Running, StageManager.CurrentState);
     }
 
     [Fact]
