@@ -140,6 +140,7 @@ public class DialoguePopup : MonoBehaviour {
                     ExecuteBGMFadeIn(sceneAction);
                     break;
                 case SceneActionType.Fork:
+                    NextAction();
                     break;
                 case SceneActionType.End:
                     ExecuteEnd(sceneAction);

@@ -178,7 +178,11 @@ public class QuestionPopup : MonoBehaviour {
                 return m_cardsPool[i];
             }
         }
-        return null;
+        // The event may ask for more cards than the pool holds (extra cards, one colour): pool one more.
+        SolutionCard card = Instantiate(SolutionCardPrefab, transform);
+        card.transform.localScale = new Vector3(1.25f, 1.25f, 1);
+        m_cardsPool.Add(card);
+        return card;
     }
 
     public static Vector3 GetCardPosition(AlignmentType cardAlignment, int cardNumber, int totalCardInSameAlignment = 1)
