@@ -29,8 +29,8 @@ public static class EventPrefabs
         popup.SpeakerNameLabel = Fill.Make<UILabel>("SpeakerNameLabel", popup.BGSprite.transform);
         popup.DialogueLabelWriter = Fill.Make<DialogueWriter>("DialogueLabel", popup.BGSprite.transform);
         popup.DialogueLabelWriter.Label = popup.DialogueLabelWriter.gameObject.AddComponent<UILabel>();
-        popup.ConfirmIcon = Fill.Make<UISprite>("ConfirmIcon", popup.BGSprite.transform).transform;
-        popup.SkipIcon = Fill.Make<UISprite>("SkipIcon", popup.BGSprite.transform).gameObject;
+        popup.ConfirmIcon = Button("ConfirmIcon", popup.BGSprite.transform).transform;
+        popup.SkipIcon = Button("SkipIcon", popup.BGSprite.transform);
         popup.SkipLabel = Fill.Make<UILabel>("SkipLabel", popup.SkipIcon.transform);
         Fill.Blank(popup);
         return popup.gameObject;
@@ -38,7 +38,9 @@ public static class EventPrefabs
 
     static GameObject PortraitManager()
     {
-        return Fill.Blank(Fill.Make<DialoguePortraitManager>("DialoguePortraitManager")).gameObject;
+        var portraits = Fill.Blank(Fill.Make<DialoguePortraitManager>("DialoguePortraitManager"));
+        portraits.ItemImage.gameObject.SetActive(false);
+        return portraits.gameObject;
     }
 
     static GameObject Portrait(string path)

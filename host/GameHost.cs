@@ -66,6 +66,9 @@ public static class GameHost
         foreach (UISprite sprite in UnityEngine.Object.FindObjectsOfType<UISprite>())
             if (!string.IsNullOrEmpty(sprite.spriteName) && Visible(sprite))
                 sb.AppendLine("  sprite " + sprite.name + ": " + sprite.spriteName);
+        foreach (UITexture texture in UnityEngine.Object.FindObjectsOfType<UITexture>())
+            if (texture.mainTexture != null && Visible(texture))
+                sb.AppendLine("  texture " + texture.name + ": " + texture.mainTexture.name);
         return sb.ToString();
     }
 

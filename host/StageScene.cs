@@ -62,7 +62,10 @@ public static class StageScene
         for (int i = 0; i < pause.Length; i++)
             battle.PauseMenuLabel[i].text = pause[i];
 
-        Fill.Blank(Fill.Object("QuestionPopup", ui).AddComponent<QuestionPopup>(), null, typeof(DecideTimer));
+        var question = Fill.Blank(Fill.Object("QuestionPopup", ui).AddComponent<QuestionPopup>(), null, typeof(DecideTimer));
+        question.Flash.alpha = 0f; // the card event's flash, decision banner and timer show only in the event
+        question.DecidePopup.gameObject.SetActive(false);
+        question.TimerObject.gameObject.SetActive(false);
         root.SetActive(true);
         ui.gameObject.SetActive(true);
     }
