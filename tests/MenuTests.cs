@@ -1,0 +1,229 @@
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+public class MenuTests
+{
+    // Title, story choice, then the main menu once its fade lets it take keys.
+    static MainMenuManager OpenMenu(Play play, bool legate = true)
+    {
+        play.WaitForScene("TitleScene");
+        play.Wait(2.5f);
+        play.Press(KeyCode.Return);
+        play.WaitForScene(ConstantVariables.SceneName_CharacterSelectionScene);
+        play.Wait(1.5f);
+        if (legate)
+            play.Press(KeyCode.RightArrow);
+        play.Press(KeyCode.Return);
+        play.WaitForScene(ConstantVariables.SceneName_MainMenuScene);
+        var menu = Object.FindObjectOfType<MainMenuManager>();
+        GameHost.StepUntil(() => !menu.Load);
+        return menu;
+    }
+
+    static bool Selected(MainMenuManager menu, int label)
+    {
+        return menu.MenuLabel[label].fontSize == 50 && menu.MenuLabel[label].color == Color.white;
+    }
+
+    // The save the map's pause menu makes: GeneralDataManager.SaveData at the map's current node.
+    static void SaveAt(StageID stage)
+    {
+        var node = new GameObject("Node").AddComponent<MapNode>();
+        node.StageID = stage;
+        new GameObject("WorldMap").AddComponent<WorldMapManager>().CurrentNode = node;
+        GeneralDataManager.SaveData();
+    }
+
+    // A new run of the host on the same save folder, with only the .dat files left.
+    static void Restart(Play play)
+    {
+        File.Delete(Path.Combine(play.DataFolder, "PlayerPrefs.txt"));
+        GameHost.Boot(play.DataFolder);
+    }
+
+    [Fact]
+    public void UpDownMoveTheSelectionAndAHeldKeyRepeats()
+    {
+        using var play = new Play();
+        var menu = OpenMenu(play);
+        Assert.True(Selected(menu, 1)); // New Game
+        play.Press(KeyCode.DownArrow);
+        Assert.True(Selected(menu, 3)); // One Life Mode
+        Assert.False(Selected(menu, 1));
+        play.Press(KeyCode.UpArrow, 60); // New Game, then after 0.5 s Quit Game, after 0.4 s more Title Screen
+        Assert.True(Selected(menu, 4));
+        Assert.Equal(new Color32(105, 105, 105, 255), (Color32)menu.MenuLabel[1].color);
+    }
+
+    [Fact]
+    public void WithoutASaveTheMenuHidesContinue()
+    {
+        using var play = new Play();
+        OpenMenu(play);
+        string screen = GameHost.Screen();
+        Assert.DoesNotContain("Continue", screen);
+        Assert.DoesNotContain("New Game+", screen);
+        Assert.Contains("One Life Mode", screen);
+    }
+
+    [Fact]
+    public void LeftRightChangeTheLanguageAndReloadTheData()
+    {
+        using var play = new Play();
+        OpenMenu(play);
+        play.Press(KeyCode.LeftArrow); // English wraps to Indonesian
+        Assert.Equal("Indonesian", I2.Loc.LocalizationManager.CurrentLanguage);
+        Assert.Contains("Permainan Baru", GameHost.Screen());
+        Assert.Contains("Bahasa Indonesia", GameHost.Screen());
+        play.Press(KeyCode.RightArrow);
+        Assert.Equal("English", I2.Loc.LocalizationManager.CurrentLanguage);
+        Assert.Contains("New Game", GameHost.Screen());
+    }
+
+    [Fact]
+    public void NewGameWithoutASaveStartsThePrincessStory()
+    {
+        using var play = new Play();
+        OpenMenu(play, legate: false);
+        play.Press(KeyCode.Return);
+        GameHost.StepUntil(() => LoadingManager.Instance.IsLoadingLevel, 60);
+        Assert.Equal(StageID.NPI0010, GeneralDataManager.Instance.CurrentStageID);
+        Assert.Equal(GameDifficulty.Normal, GeneralDataManager.Instance.Difficulty);
+        Assert.Equal("StageScene", LoadingManager.Instance.levelToGo);
+    }
+
+    // A Legate game saved at `stage` by one run, and the menu of the next run.
+    static MainMenuManager MenuWithASave(Play play, StageID stage)
+    {
+        OpenMenu(play);
+        GeneralDataManager.Instance.SetDefaultGeneralData();
+        SaveAt(stage);
+        Restart(play);
+        return OpenMenu(play);
+    }
+
+    [Fact]
+    public void NewGameOverASaveAsksFirstAndAction1Confirms()
+    {
+        using var play = new Play();
+        var menu = MenuWithASave(play, StageID.NLI0020);
+        play.Press(KeyCode.DownArrow); // from Continue to New Game
+        play.Press(KeyCode.Return);
+        play.Wait(0.2f); // the question slides in
+        Assert.Equal(0f, menu.NewGameConfirmation.localPosition.x);
+        Assert.False(LoadingManager.Instance.IsLoadingLevel);
+        play.Press(KeyCode.I);
+        GameHost.StepUntil(() => LoadingManager.Instance.IsLoadingLevel, 60);
+        Assert.Equal(StageID.NLI0010, GeneralDataManager.Instance.CurrentStageID);
+        Assert.Equal("StageScene", LoadingManager.Instance.levelToGo);
+    }
+
+    [Fact]
+    public void ContinueOpensTheMapAtTheSavedStage()
+    {
+        using var play = new Play();
+        var menu = MenuWithASave(play, StageID.NLI0020);
+        Assert.True(Selected(menu, 0));
+        Assert.Contains("Continue", GameHost.Screen());
+        play.Press(KeyCode.Return);
+        GameHost.StepUntil(() => LoadingManager.Instance.IsLoadingLevel, 60);
+        Assert.Equal(StageID.NLI0020, GeneralDataManager.Instance.CurrentStageID);
+        Assert.Equal("MapSceneLegate", LoadingManager.Instance.levelToGo);
+    }
+
+    [Fact]
+    public void QuitGameEndsTheProgram()
+    {
+        using var play = new Play();
+        OpenMenu(play);
+        play.Press(KeyCode.UpArrow); // New Game wraps to Quit Game
+        play.Press(KeyCode.Return);
+        Assert.True(EngineLoop.QuitRequested);
+    }
+
+    [Fact]
+    public void TitleScreenAndCancelGoBackToTheTitleWithNoStory()
+    {
+        using var play = new Play();
+        OpenMenu(play);
+        play.Press(KeyCode.DownArrow);
+        play.Press(KeyCode.DownArrow); // Title Screen
+        play.Press(KeyCode.Return);
+        play.WaitForScene("TitleScene");
+        Assert.Equal(GameVersion.None, GeneralDataManager.Instance.Version);
+        OpenMenu(play, legate: false);
+        play.Press(KeyCode.Escape);
+        play.WaitForScene("TitleScene");
+        Assert.Equal(GameVersion.None, GeneralDataManager.Instance.Version);
+    }
+
+    // A Legate game cleared by one run (the clear data it writes), and the menu of the next run.
+    static MainMenuManager MenuAfterAClear(Play play)
+    {
+        OpenMenu(play);
+        GeneralDataManager.Instance.SetDefaultGeneralData();
+        GeneralDataManager.Instance.UnlockedCharacter.Add(CharacterTypes.Mjolnir);
+        ClearData.UpdateClearData(GeneralDataManager.Instance.Version);
+        ClearData.SaveData();
+        Restart(play);
+        return OpenMenu(play);
+    }
+
+    [Fact]
+    public void ClearDataIsReadBackNextRunAndTheMenuOffersNewGamePlus()
+    {
+        using var play = new Play();
+        MenuAfterAClear(play);
+        Assert.Contains(GameVersion.Legate, ClearData.Instance.ClearedVersion);
+        Assert.Contains("New Game+", GameHost.Screen());
+        Assert.DoesNotContain("Continue", GameHost.Screen());
+        play.Press(KeyCode.Escape);
+        OpenMenu(play, legate: false); // Princess is not cleared
+        Assert.DoesNotContain("New Game+", GameHost.Screen());
+    }
+
+    [Fact]
+    public void NewGamePlusStartsWithWhatTheClearUnlocked()
+    {
+        using var play = new Play();
+        var menu = MenuAfterAClear(play);
+        play.Press(KeyCode.DownArrow); // New Game+
+        play.Press(KeyCode.Return);
+        GameHost.StepUntil(() => LoadingManager.Instance.IsLoadingLevel, 60);
+        Assert.Equal(GameDifficulty.NewGamePlus, GeneralDataManager.Instance.Difficulty);
+        Assert.Contains(CharacterTypes.Mjolnir, GeneralDataManager.Instance.UnlockedCharacter);
+        Assert.Equal("StageScene", LoadingManager.Instance.levelToGo);
+    }
+
+    [Fact]
+    public void OneLifeModeStartsANewOneLifeGame()
+    {
+        using var play = new Play();
+        OpenMenu(play);
+        play.Press(KeyCode.DownArrow); // One Life Mode
+        play.Press(KeyCode.Return);
+        GameHost.StepUntil(() => LoadingManager.Instance.IsLoadingLevel, 60);
+        Assert.Equal(GameDifficulty.OneLifeMode, GeneralDataManager.Instance.Difficulty);
+        Assert.Equal(StageID.NLI0010, GeneralDataManager.Instance.CurrentStageID);
+        Assert.Equal("StageScene", LoadingManager.Instance.levelToGo);
+    }
+
+    [Fact]
+    public void OneLifeModeWithItsSaveOpensTheMap()
+    {
+        using var play = new Play();
+        OpenMenu(play);
+        GeneralDataManager.Instance.SetDefaultGeneralData(GameDifficulty.OneLifeMode);
+        SaveAt(StageID.NLI0020);
+        Restart(play);
+        OpenMenu(play);
+        Assert.DoesNotContain("Continue", GameHost.Screen()); // Continue is for the normal save
+        play.Press(KeyCode.DownArrow);
+        play.Press(KeyCode.Return);
+        GameHost.StepUntil(() => LoadingManager.Instance.IsLoadingLevel, 60);
+        Assert.Equal(GameDifficulty.OneLifeMode, GeneralDataManager.Instance.Difficulty);
+        Assert.Equal(StageID.NLI0020, GeneralDataManager.Instance.CurrentStageID);
+        Assert.Equal("MapSceneLegate", LoadingManager.Instance.levelToGo);
+    }
+}
