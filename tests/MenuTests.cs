@@ -1,5 +1,6 @@
 using System.IO;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using Xunit;
 
 public class MenuTests
@@ -26,12 +27,18 @@ public class MenuTests
         return menu.MenuLabel[label].fontSize == 50 && menu.MenuLabel[label].color == Color.white;
     }
 
-    // The save the map's pause menu makes: GeneralDataManager.SaveData at the map's current node.
-    static void SaveAt(StageID stage)
+    // The save the map's pause menu makes: GeneralDataManager.SaveData on the map, at `stage`.
+    static void SaveOnTheMap(StageID stage, GameDifficulty mode = GameDifficulty.Normal)
     {
-        var node = new GameObject("Node").AddComponent<MapNode>();
-        node.StageID = stage;
-        new GameObject("WorldMap").AddComponent<WorldMapManager>().CurrentNode = node;
+        GeneralDataManager.Instance.SetDefaultGeneralData(mode);
+        GeneralDataManager.Instance.ClearedStageID.Add(GeneralDataManager.Instance.CurrentStageID);
+        GeneralDataManager.Instance.ClearedStageGrade.Add(StageGrade.A);
+        GeneralDataManager.Instance.UnlockedStageID.Add(stage);
+        GeneralDataManager.Instance.CurrentStageID = stage;
+        string map = "MapScene" + GeneralDataManager.Instance.Version;
+        LoadingManager.Instance.PreLoadLevel(map);
+        if (!GameHost.StepUntil(() => SceneManager.GetActiveScene().name == map && !LoadingManager.Instance.IsLoadingLevel))
+            throw new System.Exception(map + " not reached");
         GeneralDataManager.SaveData();
     }
 
@@ -97,8 +104,7 @@ public class MenuTests
     static MainMenuManager MenuWithASave(Play play, StageID stage)
     {
         OpenMenu(play);
-        GeneralDataManager.Instance.SetDefaultGeneralData();
-        SaveAt(stage);
+        SaveOnTheMap(stage);
         Restart(play);
         return OpenMenu(play);
     }
@@ -127,9 +133,9 @@ public class MenuTests
         Assert.True(Selected(menu, 0));
         Assert.Contains("Continue", GameHost.Screen());
         play.Press(KeyCode.Return);
-        GameHost.StepUntil(() => LoadingManager.Instance.IsLoadingLevel, 60);
-        Assert.Equal(StageID.NLI0020, GeneralDataManager.Instance.CurrentStageID);
-        Assert.Equal("MapSceneLegate", LoadingManager.Instance.levelToGo);
+        play.WaitForScene("MapSceneLegate");
+        Assert.Equal(StageID.NLI0020, WorldMapManager.Instance.CurrentNode.StageID);
+        Assert.Contains("Greyspine Pass", GameHost.Screen());
     }
 
     [Fact]
@@ -187,7 +193,7 @@ public class MenuTests
     public void NewGamePlusStartsWithWhatTheClearUnlocked()
     {
         using var play = new Play();
-        var menu = MenuAfterAClear(play);
+        MenuAfterAClear(play);
         play.Press(KeyCode.DownArrow); // New Game+
         play.Press(KeyCode.Return);
         GameHost.StepUntil(() => LoadingManager.Instance.IsLoadingLevel, 60);
@@ -214,16 +220,14 @@ public class MenuTests
     {
         using var play = new Play();
         OpenMenu(play);
-        GeneralDataManager.Instance.SetDefaultGeneralData(GameDifficulty.OneLifeMode);
-        SaveAt(StageID.NLI0020);
+        SaveOnTheMap(StageID.NLI0020, GameDifficulty.OneLifeMode);
         Restart(play);
         OpenMenu(play);
         Assert.DoesNotContain("Continue", GameHost.Screen()); // Continue is for the normal save
         play.Press(KeyCode.DownArrow);
         play.Press(KeyCode.Return);
-        GameHost.StepUntil(() => LoadingManager.Instance.IsLoadingLevel, 60);
+        play.WaitForScene("MapSceneLegate");
         Assert.Equal(GameDifficulty.OneLifeMode, GeneralDataManager.Instance.Difficulty);
-        Assert.Equal(StageID.NLI0020, GeneralDataManager.Instance.CurrentStageID);
-        Assert.Equal("MapSceneLegate", LoadingManager.Instance.levelToGo);
+        Assert.Equal(StageID.NLI0020, WorldMapManager.Instance.CurrentNode.StageID);
     }
 }
