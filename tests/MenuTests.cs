@@ -94,10 +94,10 @@ public class MenuTests
         using var play = new Play();
         OpenMenu(play, legate: false);
         play.Press(KeyCode.Return);
-        GameHost.StepUntil(() => LoadingManager.Instance.IsLoadingLevel, 60);
+        play.WaitForScene("StageScene");
         Assert.Equal(StageID.NPI0010, GeneralDataManager.Instance.CurrentStageID);
         Assert.Equal(GameDifficulty.Normal, GeneralDataManager.Instance.Difficulty);
-        Assert.Equal("StageScene", LoadingManager.Instance.levelToGo);
+        Assert.Contains("The Princess Rides Out", GameHost.Screen());
     }
 
     // A Legate game saved at `stage` by one run, and the menu of the next run.
@@ -120,9 +120,9 @@ public class MenuTests
         Assert.Equal(0f, menu.NewGameConfirmation.localPosition.x);
         Assert.False(LoadingManager.Instance.IsLoadingLevel);
         play.Press(KeyCode.I);
-        GameHost.StepUntil(() => LoadingManager.Instance.IsLoadingLevel, 60);
+        play.WaitForScene("StageScene");
         Assert.Equal(StageID.NLI0010, GeneralDataManager.Instance.CurrentStageID);
-        Assert.Equal("StageScene", LoadingManager.Instance.levelToGo);
+        Assert.Contains("The Legate's Oath", GameHost.Screen());
     }
 
     [Fact]
@@ -196,10 +196,9 @@ public class MenuTests
         MenuAfterAClear(play);
         play.Press(KeyCode.DownArrow); // New Game+
         play.Press(KeyCode.Return);
-        GameHost.StepUntil(() => LoadingManager.Instance.IsLoadingLevel, 60);
+        play.WaitForScene("StageScene");
         Assert.Equal(GameDifficulty.NewGamePlus, GeneralDataManager.Instance.Difficulty);
         Assert.Contains(CharacterTypes.Mjolnir, GeneralDataManager.Instance.UnlockedCharacter);
-        Assert.Equal("StageScene", LoadingManager.Instance.levelToGo);
     }
 
     [Fact]
@@ -209,10 +208,9 @@ public class MenuTests
         OpenMenu(play);
         play.Press(KeyCode.DownArrow); // One Life Mode
         play.Press(KeyCode.Return);
-        GameHost.StepUntil(() => LoadingManager.Instance.IsLoadingLevel, 60);
+        play.WaitForScene("StageScene");
         Assert.Equal(GameDifficulty.OneLifeMode, GeneralDataManager.Instance.Difficulty);
         Assert.Equal(StageID.NLI0010, GeneralDataManager.Instance.CurrentStageID);
-        Assert.Equal("StageScene", LoadingManager.Instance.levelToGo);
     }
 
     [Fact]
