@@ -79,8 +79,12 @@ public class MenuTests
     {
         using var play = new Play();
         OpenMenu(play);
+        var characters = CharacterDataManager.Data;
+        var upgrades = CharacterUpgradeDataManager.Data;
         play.Press(KeyCode.LeftArrow); // English wraps to Indonesian
         Assert.Equal("Indonesian", I2.Loc.LocalizationManager.CurrentLanguage);
+        Assert.NotSame(characters, CharacterDataManager.Data);
+        Assert.NotSame(upgrades, CharacterUpgradeDataManager.Data);
         Assert.Contains("Permainan Baru", GameHost.Screen());
         Assert.Contains("Bahasa Indonesia", GameHost.Screen());
         play.Press(KeyCode.RightArrow);
