@@ -232,4 +232,23 @@ public class MenuTests
         Assert.Equal(GameDifficulty.OneLifeMode, GeneralDataManager.Instance.Difficulty);
         Assert.Equal(StageID.NLI0020, WorldMapManager.Instance.CurrentNode.StageID);
     }
+
+    [Fact]
+    public void AOneLifeGameOverDeletesItsSave()
+    {
+        using var play = new Play();
+        OpenMenu(play);
+        SaveOnTheMap(StageID.NLI0020, GameDifficulty.OneLifeMode);
+        string save = Path.Combine(play.DataFolder, "SaveDataOneLifeModeLegate.dat");
+        Assert.True(File.Exists(save));
+        LoadingManager.Instance.PreLoadLevel("StageScene"); // as the map's party selection does
+        play.WaitForScene("StageScene");
+        Assert.True(GameHost.StepUntil(() => StageManager.CurrentState == StageState.EngageBattle));
+        BattleManager.Instance.AllyLeader.Health = 0;
+        Assert.True(GameHost.StepUntil(() => BattleManager.Instance.IsGameOver && BattleManager.Instance.IsReadInput));
+        play.Press(KeyCode.Return);
+        play.WaitForScene("TitleScene");
+        Assert.False(PlayerPrefs.HasKey("SaveDataOneLifeModeLegate"));
+        Assert.False(File.Exists(save));
+    }
 }
