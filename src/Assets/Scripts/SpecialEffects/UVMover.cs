@@ -16,17 +16,19 @@ public class UVMover : MonoBehaviour
     // Update is called once per frame
     void Update()
     {
+        if (GroundManager.Instance != null && !GroundManager.Instance.Run)
+            return;
         var xOffset = ren.material.mainTextureOffset.x;
         var yOffset = ren.material.mainTextureOffset.y;
 
         if (xSpeed != 0)
         {
-            xOffset = Time.time * xSpeed;
+            xOffset += Time.deltaTime * xSpeed;
         }
 
         if (ySpeed != 0)
         {
-            yOffset = Time.time * ySpeed;
+            yOffset += Time.deltaTime * ySpeed;
         }
 
         ren.material.mainTextureOffset = new Vector2(xOffset, yOffset);

@@ -19,6 +19,8 @@ public class BackgroundLayer : MonoBehaviour
 
     void Update ()
     {
+        if (GroundManager.Instance != null && !GroundManager.Instance.Run)
+            return;
         Rotation -= SphericalWorld.RunningSpeed * Time.deltaTime;
     }
 }
