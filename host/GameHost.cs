@@ -56,7 +56,7 @@ public static class GameHost
         return condition();
     }
 
-    // What the player sees: the active labels' text and the active sprites' names.
+    // What the player sees: the active labels' text, the active sprites' names, the background layers' turn and textures' scroll.
     public static string Screen()
     {
         var sb = new StringBuilder();
@@ -66,6 +66,10 @@ public static class GameHost
         foreach (UISprite sprite in UnityEngine.Object.FindObjectsOfType<UISprite>())
             if (!string.IsNullOrEmpty(sprite.spriteName) && Visible(sprite))
                 sb.AppendLine("  sprite " + sprite.name + ": " + sprite.spriteName);
+        foreach (BackgroundLayer layer in UnityEngine.Object.FindObjectsOfType<BackgroundLayer>())
+            sb.AppendLine("  layer " + layer.name + ": rotation " + layer.Rotation.ToString("0.0"));
+        foreach (UVMover mover in UnityEngine.Object.FindObjectsOfType<UVMover>())
+            sb.AppendLine("  texture " + mover.name + ": offset " + mover.GetComponent<Renderer>().sharedMaterial.mainTextureOffset);
         return sb.ToString();
     }
 

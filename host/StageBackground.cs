@@ -18,8 +18,8 @@ public static class StageBackground
         Place("Rock", near, new Vector3(5f, 0f, 0f));
         world.transform.SetParent(root, false);
 
-        var ground = Fill.Make<MeshRenderer>("Ground", root);
-        ground.material = new Material { name = "Ground" };
+        var ground = Fill.Make<MeshRenderer>("GroundTexture", root);
+        ground.material = new Material { name = "GroundTexture" };
         var mover = ground.gameObject.AddComponent<UVMover>();
         typeof(UVMover).GetField("xSpeed", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(mover, 0.1f);
     }
