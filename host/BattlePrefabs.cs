@@ -31,16 +31,6 @@ public static class BattlePrefabs
         string stages = Resources.Load<TextAsset>("XML Data/PreData/StageData").text;
         foreach (string place in Regex.Matches(stages, "<StageName>[^_<]*_([^<]*)</StageName>").Select(m => m.Groups[1].Value).Distinct())
             Resources.RegisterFactory("Prefabs/Camera/MAIN_CAMERA_" + place, () => Camera("MAIN_CAMERA_" + place));
-        // Interim, until EventPrefabs (registered after, so it replaces these) gives the stage's dialogue popup and cards.
-        Resources.RegisterFactory("Prefabs/DialoguePopup", () => Blank<DialoguePopup>(typeof(DialogueWriter)));
-        Resources.RegisterFactory("Prefabs/DialoguePortraitManager", () => Blank<DialoguePortraitManager>());
-        Resources.RegisterFactory("Prefabs/Events/Card", () => Blank<SolutionCard>());
-        Resources.RegisterFactory("Prefabs/TutorialPopup", () => Blank<TutorialPopup>(typeof(UISprite)));
-    }
-
-    static GameObject Blank<T>(params Type[] deep) where T : Component
-    {
-        return Fill.Blank(Fill.Make<T>(typeof(T).Name), null, deep).gameObject;
     }
 
     // An actor with the anchors its status bar and effects follow; the skeleton comes from the pool.
