@@ -42,7 +42,7 @@ public class CombatTests
         using var play = new Play();
         play.NewGame(GameVersion.Princess);
         WaitForBattle();
-        Assert.Equal(4, Battle.SuperAttackHitRequirement); // one slot for the leader and each troop
+        Assert.Equal(4, Battle.SuperAttackHitRequirement); // 1, and a slot more for the leader and each troop
         Actor apollon = Ally(CharacterTypes.Apollon);
         foreach (KeyCode key in new[] { KeyCode.L, KeyCode.K, KeyCode.L, KeyCode.K })
         {
