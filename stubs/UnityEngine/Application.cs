@@ -31,11 +31,6 @@ namespace UnityEngine
             get { return s_persistentDataPath; }
         }
 
-        public static bool isPlaying
-        {
-            get { return true; }
-        }
-
         public static void Quit()
         {
             EngineLoop.QuitRequested = true;
@@ -83,29 +78,9 @@ namespace UnityEngine
             Set(key, value ?? "");
         }
 
-        public static void SetInt(string key, int value)
-        {
-            Set(key, value);
-        }
-
-        public static void SetFloat(string key, float value)
-        {
-            Set(key, value);
-        }
-
         public static string GetString(string key, string defaultValue = "")
         {
             return Values.TryGetValue(key, out object v) && v is string s ? s : defaultValue;
-        }
-
-        public static int GetInt(string key, int defaultValue = 0)
-        {
-            return Values.TryGetValue(key, out object v) && v is int i ? i : defaultValue;
-        }
-
-        public static float GetFloat(string key, float defaultValue = 0f)
-        {
-            return Values.TryGetValue(key, out object v) && v is float f ? f : defaultValue;
         }
 
         public static bool HasKey(string key)
@@ -116,12 +91,6 @@ namespace UnityEngine
         public static void DeleteKey(string key)
         {
             Values.Remove(key);
-            Save();
-        }
-
-        public static void DeleteAll()
-        {
-            Values.Clear();
             Save();
         }
 
@@ -214,11 +183,6 @@ namespace UnityEngine
         public static void Log(object message)
         {
             Output(Text(message));
-        }
-
-        public static void LogFormat(string format, params object[] args)
-        {
-            Output(string.Format(format, args));
         }
 
         public static void LogWarning(object message)

@@ -19,11 +19,6 @@ namespace UnityEngine
         private static readonly List<KeyValuePair<Object, float>> s_destroyQueue = new List<KeyValuePair<Object, float>>();
         private static readonly Dictionary<(Type, string), MethodInfo> s_methods = new Dictionary<(Type, string), MethodInfo>();
 
-        public static int FrameCount
-        {
-            get { return Time.frameCount; }
-        }
-
         // Runs one frame: Start, Update, coroutines, LateUpdate, destroys, scene load.
         public static void Step()
         {
@@ -458,11 +453,6 @@ namespace UnityEngine
         public static float unscaledTime { get; private set; }
 
         public static float fixedDeltaTime { get; set; } = 0.02f;
-
-        public static float realtimeSinceStartup
-        {
-            get { return unscaledTime; }
-        }
 
         public static int frameCount { get; private set; }
 

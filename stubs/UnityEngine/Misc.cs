@@ -7,39 +7,11 @@ namespace UnityEngine
 {
     public class ScriptableObject : Object
     {
-        public static T CreateInstance<T>() where T : ScriptableObject
-        {
-            return (T)CreateInstance(typeof(T));
-        }
-
-        public static ScriptableObject CreateInstance(Type type)
-        {
-            return (ScriptableObject)Activator.CreateInstance(type, true);
-        }
     }
 
     public class Camera : Behaviour
     {
-        // The first enabled camera tagged "MainCamera", as Unity.
-        public static Camera main
-        {
-            get
-            {
-                foreach (Camera c in FindObjectsOfType<Camera>())
-                {
-                    if (c.enabled && c.CompareTag("MainCamera"))
-                    {
-                        return c;
-                    }
-                }
-                return null;
-            }
-        }
-
         public float orthographicSize { get; set; } = 5f;
-        public float fieldOfView { get; set; } = 60f;
-        public float depth { get; set; }
-        public Color backgroundColor { get; set; } = Color.black;
     }
 
     public class Renderer : Component
@@ -47,7 +19,6 @@ namespace UnityEngine
         private Material m_material;
 
         public bool enabled { get; set; } = true;
-        public bool isVisible { get; set; } = true;
         public string sortingLayerName { get; set; } = "Default";
         public int sortingOrder { get; set; }
 
@@ -72,12 +43,6 @@ namespace UnityEngine
             set { m_material = value; }
         }
 
-        public Material[] materials
-        {
-            get { return new[] { material }; }
-            set { m_material = value != null && value.Length > 0 ? value[0] : null; }
-        }
-
         public virtual Bounds bounds
         {
             get { return new Bounds(transform.position, Vector3.zero); }
@@ -88,7 +53,6 @@ namespace UnityEngine
     {
         public Sprite sprite { get; set; }
         public Color color { get; set; } = Color.white;
-        public bool flipX { get; set; }
 
         // The sprite's size in world units, scaled like the object, centred on it.
         public override Bounds bounds
@@ -161,8 +125,6 @@ namespace UnityEngine
 
         public Color GetColor(string name) { return Get(name, Color.white); }
         public void SetColor(string name, Color value) { m_values[name] = value; }
-        public float GetFloat(string name) { return Get(name, 0f); }
-        public void SetFloat(string name, float value) { m_values[name] = value; }
         public Texture GetTexture(string name) { return Get<Texture>(name, null); }
         public void SetTexture(string name, Texture value) { m_values[name] = value; }
         public Vector2 GetTextureOffset(string name) { return Get(name + "_ST_Offset", Vector2.zero); }
@@ -170,12 +132,6 @@ namespace UnityEngine
     }
 
     public class Texture : Object
-    {
-        public virtual int width { get; set; } = 1;
-        public virtual int height { get; set; } = 1;
-    }
-
-    public class Texture2D : Texture
     {
     }
 
@@ -202,7 +158,6 @@ namespace UnityEngine
         public bool loop { get; set; } = true;
         public float duration { get; set; } = 5f;
         public float startLifetime { get; set; } = 5f;
-        public Color startColor { get; set; } = Color.white;
         public bool enableEmission { get; set; } = true;
 
         // As Unity, each call acts on the child systems too.
@@ -231,10 +186,6 @@ namespace UnityEngine
                 p.isPaused = p.isPlaying || p.isPaused;
                 p.isPlaying = false;
             });
-        }
-
-        public void Clear()
-        {
         }
 
         private void ForAll(Action<ParticleSystem> action)
@@ -274,70 +225,23 @@ namespace UnityEngine
     [AttributeUsage(AttributeTargets.Class)]
     public sealed class ExecuteInEditMode : Attribute { }
 
-    [AttributeUsage(AttributeTargets.Class)]
-    public sealed class DisallowMultipleComponent : Attribute { }
-
-    [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
-    public sealed class RequireComponent : Attribute
-    {
-        public RequireComponent(Type type) { }
-        public RequireComponent(Type type, Type type2) { }
-    }
-
-    [AttributeUsage(AttributeTargets.Class)]
-    public sealed class AddComponentMenu : Attribute
-    {
-        public AddComponentMenu(string menuName) { }
-    }
-
     public abstract class PropertyAttribute : Attribute
     {
-    }
-
-    [AttributeUsage(AttributeTargets.Field, AllowMultiple = true)]
-    public sealed class HeaderAttribute : PropertyAttribute
-    {
-        public HeaderAttribute(string header) { }
-    }
-
-    [AttributeUsage(AttributeTargets.Field)]
-    public sealed class TooltipAttribute : PropertyAttribute
-    {
-        public TooltipAttribute(string tooltip) { }
-    }
-
-    [AttributeUsage(AttributeTargets.Field, AllowMultiple = true)]
-    public sealed class SpaceAttribute : PropertyAttribute
-    {
-        public SpaceAttribute() { }
-        public SpaceAttribute(float height) { }
-    }
-
-    [AttributeUsage(AttributeTargets.Field)]
-    public sealed class RangeAttribute : PropertyAttribute
-    {
-        public RangeAttribute(float min, float max) { }
     }
 
     [AttributeUsage(AttributeTargets.Field)]
     public sealed class TextAreaAttribute : PropertyAttribute
     {
-        public TextAreaAttribute() { }
         public TextAreaAttribute(int minLines, int maxLines) { }
-    }
-}
-
-namespace UnityEngine.Serialization
-{
-    [AttributeUsage(AttributeTargets.Field, AllowMultiple = true)]
-    public sealed class FormerlySerializedAsAttribute : Attribute
-    {
-        public FormerlySerializedAsAttribute(string oldName) { }
     }
 }
 
 // Named only in using lines.
 namespace UnityEngine.Events
+{
+}
+
+namespace UnityEngine.Serialization
 {
 }
 

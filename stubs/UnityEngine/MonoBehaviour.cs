@@ -70,11 +70,6 @@ namespace UnityEngine
             EngineLoop.StopCoroutines(this, c => c.m_methodName == methodName);
         }
 
-        public void StopCoroutine(IEnumerator routine)
-        {
-            EngineLoop.StopCoroutines(this, c => c.m_routine == routine);
-        }
-
         public void StopCoroutine(Coroutine routine)
         {
             EngineLoop.StopCoroutines(this, c => c == routine);
@@ -150,21 +145,6 @@ namespace UnityEngine
         public override bool keepWaiting
         {
             get { return m_predicate(); }
-        }
-    }
-
-    public sealed class WaitUntil : CustomYieldInstruction
-    {
-        private readonly Func<bool> m_predicate;
-
-        public WaitUntil(Func<bool> predicate)
-        {
-            m_predicate = predicate;
-        }
-
-        public override bool keepWaiting
-        {
-            get { return !m_predicate(); }
         }
     }
 

@@ -9,15 +9,7 @@ namespace UnityEngine
 {
     public enum HideFlags
     {
-        None = 0,
-        HideInHierarchy = 1,
-        HideInInspector = 2,
-        DontSaveInEditor = 4,
-        NotEditable = 8,
-        DontSaveInBuild = 16,
-        DontUnloadUnusedAsset = 32,
-        DontSave = 52,
-        HideAndDontSave = 61
+        HideInHierarchy = 1
     }
 
     public class Object
@@ -102,14 +94,6 @@ namespace UnityEngine
             EngineLoop.QueueDestroy(obj, t);
         }
 
-        public static void DestroyImmediate(Object obj)
-        {
-            if (!IsNull(obj))
-            {
-                EngineLoop.DestroyNow(obj);
-            }
-        }
-
         public static void DontDestroyOnLoad(Object target)
         {
             GameObject go = target as GameObject ?? (target as Component)?.gameObject;
@@ -145,61 +129,24 @@ namespace UnityEngine
             return result.ToArray();
         }
 
-        public static Object[] FindObjectsOfType(Type type)
-        {
-            return new List<Object>(EngineLoop.FindAll(type)).ToArray();
-        }
-
         // Instantiate
 
         public static Object Instantiate(Object original)
         {
-            return Clone(original, null, false, null);
-        }
-
-        public static Object Instantiate(Object original, Transform parent)
-        {
-            return Clone(original, parent, false, null);
-        }
-
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
-        {
-            return Clone(original, null, true, new Pose(position, rotation));
-        }
-
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation, Transform parent)
-        {
-            return Clone(original, parent, true, new Pose(position, rotation));
+            return Clone(original, null);
         }
 
         public static T Instantiate<T>(T original) where T : Object
         {
-            return (T)Clone(original, null, false, null);
+            return (T)Clone(original, null);
         }
 
         public static T Instantiate<T>(T original, Transform parent) where T : Object
         {
-            return (T)Clone(original, parent, false, null);
+            return (T)Clone(original, parent);
         }
 
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
-        {
-            return (T)Clone(original, null, true, new Pose(position, rotation));
-        }
-
-        private sealed class Pose
-        {
-            public Vector3 Position;
-            public Quaternion Rotation;
-
-            public Pose(Vector3 position, Quaternion rotation)
-            {
-                Position = position;
-                Rotation = rotation;
-            }
-        }
-
-        private static Object Clone(Object original, Transform parent, bool worldStays, Pose pose)
+        private static Object Clone(Object original, Transform parent)
         {
             if (IsNull(original))
             {
@@ -228,12 +175,7 @@ namespace UnityEngine
                 root.name = source.name + "(Clone)";
                 if (parent != null)
                 {
-                    root.transform.SetParent(parent, worldStays);
-                }
-                if (pose != null)
-                {
-                    root.transform.position = pose.Position;
-                    root.transform.rotation = pose.Rotation;
+                    root.transform.SetParent(parent, false);
                 }
             }
             finally

@@ -203,11 +203,6 @@ namespace UnityEngine
             get { return new UTF8Encoding(false).GetString(m_bytes).TrimStart('\uFEFF'); }
         }
 
-        public byte[] bytes
-        {
-            get { return m_bytes; }
-        }
-
         public override string ToString()
         {
             return text;

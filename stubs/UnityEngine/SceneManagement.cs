@@ -43,11 +43,6 @@ namespace UnityEngine.SceneManagement
             Request(IndexOf(sceneName), sceneName, null);
         }
 
-        public static void LoadScene(int sceneBuildIndex)
-        {
-            Request(sceneBuildIndex, sceneBuildIndex.ToString(), null);
-        }
-
         public static AsyncOperation LoadSceneAsync(string sceneName)
         {
             AsyncOperation op = new AsyncOperation();
