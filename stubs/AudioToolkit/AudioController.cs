@@ -1,6 +1,6 @@
 // Stand-in for ClockStone's Audio Toolkit (AudioController, AudioObject): no sound device is rebuilt;
-// it keeps what is playing per category, the category volumes and the current music, so that the game's
-// read-backs (GetCurrentMusic, IsPlaying, GetCategoryVolume) answer from what was played.
+// it keeps what is playing per category and the current music, so that the game's
+// read-backs (GetCurrentMusic, IsPlaying) answer from what was played.
 // The game's own AudioSubItemType / AudioPickSubItemMode enums are not declared here.
 using System.Collections.Generic;
 using UnityEngine;
@@ -28,7 +28,6 @@ public class AudioController : MonoBehaviour
     private const string AmbienceCategory = "AMB";
 
     private static readonly Dictionary<string, List<AudioObject>> m_playing = new Dictionary<string, List<AudioObject>>();
-    private static readonly Dictionary<string, float> m_categoryVolumes = new Dictionary<string, float>();
     private static AudioObject m_currentMusic;
 
     public static AudioObject Play(string audioID)
@@ -122,13 +121,6 @@ public class AudioController : MonoBehaviour
 
     public static void SetCategoryVolume(string category, float volume, float fadeTime = 0f)
     {
-        m_categoryVolumes[category] = volume;
-    }
-
-    public static float GetCategoryVolume(string category)
-    {
-        float volume;
-        return m_categoryVolumes.TryGetValue(category, out volume) ? volume : 1f;
     }
 
     // The same item played again in a category replaces its earlier entry, so the record stays bounded.

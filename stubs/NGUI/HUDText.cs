@@ -18,11 +18,6 @@ public class HUDText : MonoBehaviour
 
     private List<Entry> m_entries = new List<Entry>();
 
-    public List<Entry> Entries
-    {
-        get { return m_entries; }
-    }
-
     // Numbers show as NGUI shows them: rounded, with '+' when positive; zero shows nothing.
     public void Add(object obj, Color c, float stayDuration, float scale)
     {

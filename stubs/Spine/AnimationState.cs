@@ -25,11 +25,6 @@ namespace Spine
             m_data = data;
         }
 
-        public SkeletonData Data
-        {
-            get { return m_data; }
-        }
-
         public TrackEntry GetCurrent(int trackIndex)
         {
             return trackIndex < m_tracks.Count ? m_tracks[trackIndex] : null;
@@ -40,35 +35,6 @@ namespace Spine
             TrackEntry entry = new TrackEntry(FindAnimation(animationName), loop);
             SetCurrent(trackIndex, entry);
             return entry;
-        }
-
-        // Queues the animation to start `delay` seconds after the last queued one starts; a delay <= 0
-        // counts from that one's end.
-        public TrackEntry AddAnimation(int trackIndex, string animationName, bool loop, float delay)
-        {
-            TrackEntry entry = new TrackEntry(FindAnimation(animationName), loop);
-            TrackEntry last = GetCurrent(trackIndex);
-            if (last == null)
-            {
-                SetCurrent(trackIndex, entry);
-                return entry;
-            }
-            while (last.m_next != null)
-            {
-                last = last.m_next;
-            }
-            entry.Delay = delay <= 0f ? delay + last.Animation.Duration : delay;
-            last.m_next = entry;
-            return entry;
-        }
-
-        public void ClearTracks()
-        {
-            for (int i = 0; i < m_tracks.Count; i++)
-            {
-                ClearTrack(i);
-            }
-            m_tracks.Clear();
         }
 
         public void ClearTrack(int trackIndex)
@@ -98,16 +64,7 @@ namespace Spine
                 {
                     continue;
                 }
-                TrackEntry next = entry.m_next;
-                if (next != null)
-                {
-                    if (time >= next.Delay)
-                    {
-                        next.Time = time - next.Delay;
-                        SetCurrent(i, next);
-                    }
-                }
-                else if (!entry.Loop && time >= entry.Animation.Duration)
+                if (!entry.Loop && time >= entry.Animation.Duration)
                 {
                     ClearTrack(i);
                 }
@@ -195,7 +152,6 @@ namespace Spine
 
     public class TrackEntry
     {
-        internal TrackEntry m_next;
         internal float m_lastTime = -1f;
 
         public TrackEntry(Animation animation, bool loop)
@@ -208,7 +164,6 @@ namespace Spine
         public float Time { get; set; }
         public bool Loop { get; set; }
         public float TimeScale { get; set; } = 1f;
-        public float Delay { get; set; }
 
         public override string ToString()
         {

@@ -18,11 +18,6 @@ public class SkeletonRenderer : MonoBehaviour
     [NonSerialized] public Skeleton skeleton;
     [NonSerialized] public bool valid;
 
-    public Skeleton Skeleton
-    {
-        get { return skeleton; }
-    }
-
     public virtual void Awake()
     {
         Reset();

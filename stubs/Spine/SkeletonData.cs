@@ -169,50 +169,26 @@ namespace Spine
 
     public class Skin
     {
-        public Skin(string name)
-        {
-            Name = name;
-        }
-
-        public string Name { get; }
     }
 
     public abstract class Attachment
     {
-        protected Attachment(string name)
-        {
-            Name = name;
-        }
-
-        public string Name { get; }
     }
 
     public class RegionAttachment : Attachment
     {
-        public RegionAttachment(string name) : base(name)
-        {
-        }
     }
 
     public class MeshAttachment : Attachment
     {
-        public MeshAttachment(string name) : base(name)
-        {
-        }
     }
 
     public class SkinnedMeshAttachment : Attachment
     {
-        public SkinnedMeshAttachment(string name) : base(name)
-        {
-        }
     }
 
     public class BoundingBoxAttachment : Attachment
     {
-        public BoundingBoxAttachment(string name) : base(name)
-        {
-        }
     }
 
     // Reads Spine's JSON: "bones" (name, parent, x, y), "events" (defaults int/float/string) and

@@ -1,7 +1,6 @@
 // Stand-in for Steamworks.NET and its SteamManager sample script: a local platform that is always
-// initialized, keeps the achievements the game sets (readable back), gives a fixed local persona name,
+// initialized, takes the achievements the game sets, gives a fixed local persona name,
 // and creates callbacks that are never raised. It unlocks nothing by itself.
-using System.Collections.Generic;
 using UnityEngine;
 
 // The sample's component that starts Steam: here there is nothing to start.
@@ -79,17 +78,8 @@ namespace Steamworks
 
     public static class SteamUserStats
     {
-        private static readonly HashSet<string> m_achieved = new HashSet<string>();
-
         public static bool SetAchievement(string pchName)
         {
-            m_achieved.Add(pchName);
-            return true;
-        }
-
-        public static bool GetAchievement(string pchName, out bool pbAchieved)
-        {
-            pbAchieved = m_achieved.Contains(pchName);
             return true;
         }
     }
