@@ -197,4 +197,48 @@ public class MapTests
         Keys(KeyCode.Escape, KeyCode.J, KeyCode.Return);
         play.WaitForScene("TitleScene");
     }
+
+    static bool Achieved(string name)
+    {
+        Steamworks.SteamUserStats.GetAchievement(name, out bool done);
+        return done;
+    }
+
+    [Fact]
+    public void APerfectBlockAndTheLinkAttackItOpensSetTheirAchievementsOnlyThen()
+    {
+        using var play = new Play();
+        play.NewGame(GameVersion.Legate);
+        BattleManager battle = BattleManager.Instance;
+        Assert.True(GameHost.StepUntil(() => StageManager.CurrentState == StageState.EngageBattle));
+        Assert.True(GameHost.StepUntil(() => battle.Enemies.Any(e => !e.IsRanged && e.CurrentState == e.States[StateTypes.Attack])));
+        Keys(KeyCode.L, KeyCode.K);
+        Assert.False(Achieved("PullOffAPerfectBlock") || Achieved("PullOffLinkAttack"));
+
+        Input.SetKey(KeyCode.Space, true);
+        Assert.True(GameHost.StepUntil(() => battle.AttackLink, 60));
+        Assert.True(Achieved("PullOffAPerfectBlock"));
+        Assert.False(Achieved("PullOffLinkAttack"));
+        Actor linker = battle.Allies.First(a => !battle.PerfectBlockActor.Contains(a));
+        play.Press(linker.PlayerTroopInput == Actor.PlayerTroopInputs.Circle ? KeyCode.L : KeyCode.K);
+        Input.SetKey(KeyCode.Space, false);
+        Assert.True(Achieved("PullOffLinkAttack"));
+    }
+
+    [Fact]
+    public void ABattleWonByThePrincessAloneSetsItsAchievementNotTheSRank()
+    {
+        using var play = new Play();
+        play.NewGame(GameVersion.Princess);
+        BattleManager battle = BattleManager.Instance;
+        Assert.True(GameHost.StepUntil(() => StageManager.CurrentState == StageState.EngageBattle));
+        foreach (Actor ally in battle.Allies.ToArray())
+            ally.Health = 0;
+        GameHost.Step(120);
+        foreach (Actor enemy in battle.Enemies.ToArray())
+            enemy.Health = 0;
+        Assert.True(GameHost.StepUntil(() => StageManager.CurrentState == StageState.Running, 1200));
+        Assert.True(Achieved("SurviveABattleWithPrincessAlone"));
+        Assert.False(Achieved("GetSRankGrade"));
+    }
 }
