@@ -106,8 +106,8 @@ public class MapTests
         Assert.Equal(new[] { SkillID.WyvernFang, SkillID.FalconFeign, SkillID.MindSniper }, data.EquipedDeathblowList);
         Assert.Equal(SkillID.MindSniper, GeneralDataManager.EquipedDeathblowDictionary[CharacterTypes.Winchester]);
         Assert.Equal(StageID.NPI0010, data.CurrentStageID);
-        Assert.True(LoadingManager.Instance.IsLoadingLevel);
-        Assert.Equal("StageScene", LoadingManager.Instance.levelToGo);
+        play.WaitForScene("StageScene");
+        Assert.Equal(StageID.NPI0010, StageManager.Instance.StageID);
         Steamworks.SteamUserStats.GetAchievement("ChooseTwoOfTheSameCharacterInBattle", out bool twoOfAKind);
         Assert.False(twoOfAKind);
     }

@@ -79,7 +79,7 @@ namespace Steamworks
 
     public static class SteamUserStats
     {
-        private static readonly HashSet<string> m_achieved = new HashSet<string>();
+        private static HashSet<string> m_achieved = new HashSet<string>();
 
         public static bool SetAchievement(string pchName)
         {
