@@ -92,18 +92,6 @@ public class MenuTests
         Assert.Contains("New Game", GameHost.Screen());
     }
 
-    [Fact]
-    public void NewGameWithoutASaveStartsThePrincessStory()
-    {
-        using var play = new Play();
-        OpenMenu(play, legate: false);
-        play.Press(KeyCode.Return);
-        play.WaitForScene("StageScene");
-        Assert.Equal(StageID.NPI0010, GeneralDataManager.Instance.CurrentStageID);
-        Assert.Equal(GameDifficulty.Normal, GeneralDataManager.Instance.Difficulty);
-        Assert.Contains("The Princess Rides Out", GameHost.Screen());
-    }
-
     // A Legate game saved at `stage` by one run, and the menu of the next run.
     static MainMenuManager MenuWithASave(Play play, StageID stage)
     {

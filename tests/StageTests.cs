@@ -68,6 +68,7 @@ public class StageTests
         play.WaitForScene("StageScene");
 
         Assert.Equal(StageID.NPI0010, StageManager.Instance.StageID);
+        Assert.Equal(GameDifficulty.Normal, GeneralDataManager.Instance.Difficulty);
         Assert.Equal(CharacterTypes.Princess, Battle.AllyLeader.BaseStats.CharacterType);
         Assert.Equal(new[] { CharacterTypes.Longinus, CharacterTypes.Apollon }, Battle.Allies.Select(a => a.BaseStats.CharacterType));
         Assert.All(Battle.AllActors, a => Assert.IsType<RunningState>(a.CurrentState));
