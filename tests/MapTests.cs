@@ -241,4 +241,44 @@ public class MapTests
         Assert.True(Achieved("SurviveABattleWithPrincessAlone"));
         Assert.False(Achieved("GetSRankGrade"));
     }
+
+    // Presses `key` every `frames` frames until `done`.
+    static void PressUntil(KeyCode key, int frames, Func<bool> done)
+    {
+        for (int i = 0; i < 1000 && !done(); i++)
+        {
+            GameHost.Press(key);
+            GameHost.Step(frames);
+        }
+        Assert.True(done());
+    }
+
+    [Fact]
+    public void ACharacterEvolvingAtTheStageClearSetsItsAchievementOnlyThen()
+    {
+        using var play = new Play();
+        play.WaitForScene("TitleScene");
+        GeneralDataManager.Instance.Version = GameVersion.Princess;
+        GeneralDataManager.Instance.SetDefaultGeneralData();
+        GeneralDataManager.Instance.UpdateCharacterAlignment(CharacterTypes.Longinus, 2); // two chaos cards picked before
+        LoadingManager.Instance.PreLoadLevel("StageScene");
+        play.WaitForScene("StageScene");
+        BattleManager battle = BattleManager.Instance;
+
+        Assert.True(GameHost.StepUntil(() => StageManager.CurrentState == StageState.EngageBattle));
+        PressUntil(KeyCode.L, 10, () => StageManager.CurrentState != StageState.EngageBattle);
+        Assert.True(GameHost.StepUntil(() => QuestionPopup.InputReady, 3000));
+        play.Press(KeyCode.J); // the offensive card: Longinus's chaos +1
+        Assert.True(GameHost.StepUntil(() => StageManager.CurrentState == StageState.EventDialogue, 3000));
+        PressUntil(KeyCode.Return, 20, () => StageManager.CurrentState == StageState.EngageBattle);
+        Assert.True(GameHost.StepUntil(() => TutorialPopup.IsPlaying, 120));
+        for (int i = 0; i < 5 && TutorialPopup.IsPlaying; i++)
+            Keys(KeyCode.RightArrow, KeyCode.I); // the tutorial's last page closes on ACTION_1
+        PressUntil(KeyCode.L, 10, () => battle.EnemyLeader.Health <= 0);
+        Assert.False(Achieved("UnlockChaosLonginus"));
+
+        PressUntil(KeyCode.Return, 20, () => battle.IsStageClear);
+        Assert.True(GameHost.StepUntil(() => Achieved("UnlockChaosLonginus"), 600));
+        Assert.Equal(CharacterTypes.LonginusChaos, GeneralDataManager.Instance.UnlockedCharacter[0]);
+    }
 }
