@@ -122,13 +122,14 @@ public class StageTests
         play.Press(KeyCode.K); // Winchester spends an action point
         GameHost.Step(5);
         float[] health = Battle.Allies.Select(a => (float)a.Health).ToArray();
-        float winchesterAP = Battle.Allies[1].CurrentATBPercentage;
+        Actor winchester = Battle.Allies.First(a => a.BaseStats.CharacterType == CharacterTypes.Winchester); // a hit may have switched the ranks
+        float winchesterAP = winchester.CurrentATBPercentage;
 
         Input.SetKey(KeyCode.Space, true);
         Assert.True(GameHost.StepUntil(() => Battle.AttackLink, 30));
         Actor blocker = Assert.Single(Battle.PerfectBlockActor);
         Assert.Equal(health, Battle.Allies.Select(a => (float)a.Health));
-        Assert.True(Battle.Allies[1].CurrentATBPercentage >= winchesterAP + 100f);
+        Assert.True(winchester.CurrentATBPercentage >= winchesterAP + 100f);
 
         Actor linker = Battle.Allies.First(a => a != blocker);
         play.Press(linker.PlayerTroopInput == Actor.PlayerTroopInputs.Circle ? KeyCode.L : KeyCode.K);
