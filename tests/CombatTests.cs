@@ -105,7 +105,7 @@ public class CombatTests
     [Fact]
     public void EnemiesWithoutABehaviourAttackBlockAndCastOnTheirOwn()
     {
-        using var play = new Play();
+        using var play = new Play(2); // a seed whose rolls bring these actions soon after the stage's opening
         play.NewGame(GameVersion.Princess);
         WaitForBattle();
         var seen = new System.Collections.Generic.HashSet<string>();
@@ -154,7 +154,7 @@ public class CombatTests
     [Fact]
     public void AnArcherShootsItsArrowWhichHitsAndAPerfectBlockSendsItBack()
     {
-        using var play = new Play();
+        using var play = new Play(2); // a seed whose rolls bring these actions soon after the stage's opening
         play.NewGame(GameVersion.Princess);
         WaitForBattle();
         Projectile arrow = null;
