@@ -17,7 +17,7 @@ public static class StageScene
         { "TroopButton", 3 }, { "TroopButtonForeground", 3 }, { "TroopButtonBackground", 3 }, { "TroopAPForeground", 3 },
         { "TroopAPFullIndicator", 3 }, { "TroopAPUsableIndicator", 3 }, { "TroopCastBar", 3 }, { "CharacterStatus", 3 },
         { "SpellIcon", 3 }, { "AutoSkillPortrait", 7 }, { "AutoSkillPortraitBG", 7 }, { "ComboSlotItem", 7 },
-        { "GameOverMenuLabel", 3 }, { "GameOverMenuSprite", 3 }, { "PauseMenuLabel", 3 }, { "PauseMenuSprite", 3 },
+        { "GameOverMenuLabel", 3 }, { "GameOverMenuSprite", 3 }, { "PauseMenuLabel", 2 }, { "PauseMenuSprite", 2 },
         { "ExemplarWeaponObject", 6 }, { "ItemEffect", 3 }, { "UpgradeIcons", 4 }, { "UpgradeStackLabels", 4 },
     };
 
@@ -58,7 +58,7 @@ public static class StageScene
         string[] gameOver = { "Retry", "Map", "Checkpoint" };
         for (int i = 0; i < gameOver.Length; i++)
             battle.GameOverMenuLabel[i].text = gameOver[i];
-        string[] pause = { "Resume", "Forfeit", "Checkpoint" };
+        string[] pause = { "Resume", "Forfeit" }; // the cursor's two places (MovePauseCursorUp/Down)
         for (int i = 0; i < pause.Length; i++)
             battle.PauseMenuLabel[i].text = pause[i];
 
@@ -89,7 +89,9 @@ public static class StageScene
         Put(b, "GameOverWidget", "GameOverCursor", "GameOverMenuWidget", "GameOverLabel", "ExemplarWeaponObject", "LeaderDefeatedSprite");
         Put(b, "GameOverMenuWidget", "GameOverMenuGrid", "GameOverMenuBG", "GameOverMenuSprite");
         Put(b, "GameOverMenuGrid", "GameOverMenuLabel");
-        Put(b, "PauseMenuWidget", "PauseMenuLabel", "PauseMenuSprite", "PauseMenuBG");
+        Put(b, "PauseMenuWidget", "PauseMenuLabel", "PauseMenuBG");
+        for (int i = 0; i < b.PauseMenuLabel.Length; i++)
+            b.PauseMenuSprite[i].transform.SetParent(b.PauseMenuLabel[i].transform, false);
         Put(b, "ResultScreenWidget", "VitalitySprite", "OffenseSprite", "TechniqueSprite", "SpoilSprite", "RankWidget", "ReportSprite",
             "ReportGrid", "MaxChainLabelForAX", "SpoilItem");
         Put(b, "RankWidget", "VitalityLabelImage", "OffenseLabelImage", "TechniqueLabelImage", "OverallGradeLabelImage", "OverallGradeShieldBG");
