@@ -68,6 +68,7 @@ public class StageTests
         play.WaitForScene("StageScene");
 
         Assert.Equal(StageID.NPI0010, StageManager.Instance.StageID);
+        Assert.Equal(GameDifficulty.Normal, GeneralDataManager.Instance.Difficulty);
         Assert.Equal(CharacterTypes.Princess, Battle.AllyLeader.BaseStats.CharacterType);
         Assert.Equal(new[] { CharacterTypes.Longinus, CharacterTypes.Apollon }, Battle.Allies.Select(a => a.BaseStats.CharacterType));
         Assert.All(Battle.AllActors, a => Assert.IsType<RunningState>(a.CurrentState));
@@ -122,13 +123,14 @@ public class StageTests
         play.Press(KeyCode.K); // Winchester spends an action point
         GameHost.Step(5);
         float[] health = Battle.Allies.Select(a => (float)a.Health).ToArray();
-        float winchesterAP = Battle.Allies[1].CurrentATBPercentage;
+        Actor winchester = Battle.Allies.First(a => a.BaseStats.CharacterType == CharacterTypes.Winchester); // a hit may have switched the ranks
+        float winchesterAP = winchester.CurrentATBPercentage;
 
         Input.SetKey(KeyCode.Space, true);
         Assert.True(GameHost.StepUntil(() => Battle.AttackLink, 30));
         Actor blocker = Assert.Single(Battle.PerfectBlockActor);
         Assert.Equal(health, Battle.Allies.Select(a => (float)a.Health));
-        Assert.True(Battle.Allies[1].CurrentATBPercentage >= winchesterAP + 100f);
+        Assert.True(winchester.CurrentATBPercentage >= winchesterAP + 100f);
 
         Actor linker = Battle.Allies.First(a => a != blocker);
         play.Press(linker.PlayerTroopInput == Actor.PlayerTroopInputs.Circle ? KeyCode.L : KeyCode.K);
