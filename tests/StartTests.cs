@@ -9,8 +9,17 @@ public class StartTests
         using var play = new Play();
         GameHost.Step();
         Assert.Equal("StartingScene", play.Scene);
+        // LoadingManager.Awake has read each data file through its manager.
+        Assert.NotEmpty(BattleDataManager.Data);
         Assert.NotEmpty(CharacterDataManager.Data);
+        Assert.NotEmpty(DeathblowDataManager.Data);
+        Assert.NotEmpty(ExemplarBackstoryDataManager.Data);
         Assert.NotEmpty(StageDataManager.Data);
+        Assert.NotEmpty(SpellDataManager.Data);
+        Assert.NotEmpty(TraitsDataManager.Data);
+        Assert.NotEmpty(TutorialDataManager.Data);
+        Assert.NotEmpty(GuideDataManager.Data);
+        Assert.NotEmpty(QuestionDataManager.Data);
         play.WaitForScene("TitleScene");
     }
 
