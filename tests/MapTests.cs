@@ -19,16 +19,7 @@ public class MapTests
         GeneralDataManager.SaveData();
 
         GameHost.Boot(play.DataFolder);
-        play.WaitForScene("TitleScene");
-        play.Wait(2.5f);
-        play.Press(KeyCode.Return);
-        play.WaitForScene(ConstantVariables.SceneName_CharacterSelectionScene);
-        play.Wait(1.5f);
-        if (version == GameVersion.Legate)
-            play.Press(KeyCode.RightArrow);
-        play.Press(KeyCode.Return);
-        play.WaitForScene(ConstantVariables.SceneName_MainMenuScene);
-        play.Wait(2f);
+        play.OpenMenu(version == GameVersion.Legate);
         play.Press(KeyCode.Return);
         play.WaitForScene("MapScene" + version);
         return play;

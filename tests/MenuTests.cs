@@ -5,23 +5,6 @@ using Xunit;
 
 public class MenuTests
 {
-    // Title, story choice, then the main menu once its fade lets it take keys.
-    static MainMenuManager OpenMenu(Play play, bool legate = true)
-    {
-        play.WaitForScene("TitleScene");
-        play.Wait(2.5f);
-        play.Press(KeyCode.Return);
-        play.WaitForScene(ConstantVariables.SceneName_CharacterSelectionScene);
-        play.Wait(1.5f);
-        if (legate)
-            play.Press(KeyCode.RightArrow);
-        play.Press(KeyCode.Return);
-        play.WaitForScene(ConstantVariables.SceneName_MainMenuScene);
-        var menu = Object.FindObjectOfType<MainMenuManager>();
-        GameHost.StepUntil(() => !menu.Load);
-        return menu;
-    }
-
     static bool Selected(MainMenuManager menu, int label)
     {
         return menu.MenuLabel[label].fontSize == 50 && menu.MenuLabel[label].color == Color.white;
@@ -53,7 +36,7 @@ public class MenuTests
     public void UpDownMoveTheSelectionAndAHeldKeyRepeats()
     {
         using var play = new Play();
-        var menu = OpenMenu(play);
+        var menu = play.OpenMenu();
         Assert.True(Selected(menu, 1)); // New Game
         play.Press(KeyCode.DownArrow);
         Assert.True(Selected(menu, 3)); // One Life Mode
@@ -67,7 +50,7 @@ public class MenuTests
     public void WithoutASaveTheMenuHidesContinue()
     {
         using var play = new Play();
-        OpenMenu(play);
+        play.OpenMenu();
         string screen = GameHost.Screen();
         Assert.DoesNotContain("Continue", screen);
         Assert.DoesNotContain("New Game+", screen);
@@ -78,7 +61,7 @@ public class MenuTests
     public void LeftRightChangeTheLanguageAndReloadTheData()
     {
         using var play = new Play();
-        OpenMenu(play);
+        play.OpenMenu();
         var characters = CharacterDataManager.Data;
         var upgrades = CharacterUpgradeDataManager.Data;
         play.Press(KeyCode.LeftArrow); // English wraps to Indonesian
@@ -95,10 +78,10 @@ public class MenuTests
     // A Legate game saved at `stage` by one run, and the menu of the next run.
     static MainMenuManager MenuWithASave(Play play, StageID stage)
     {
-        OpenMenu(play);
+        play.OpenMenu();
         SaveOnTheMap(stage);
         Restart(play);
-        return OpenMenu(play);
+        return play.OpenMenu();
     }
 
     [Fact]
@@ -134,7 +117,7 @@ public class MenuTests
     public void QuitGameEndsTheProgram()
     {
         using var play = new Play();
-        OpenMenu(play);
+        play.OpenMenu();
         play.Press(KeyCode.UpArrow); // New Game wraps to Quit Game
         play.Press(KeyCode.Return);
         Assert.True(EngineLoop.QuitRequested);
@@ -144,13 +127,13 @@ public class MenuTests
     public void TitleScreenAndCancelGoBackToTheTitleWithNoStory()
     {
         using var play = new Play();
-        OpenMenu(play);
+        play.OpenMenu();
         play.Press(KeyCode.DownArrow);
         play.Press(KeyCode.DownArrow); // Title Screen
         play.Press(KeyCode.Return);
         play.WaitForScene("TitleScene");
         Assert.Equal(GameVersion.None, GeneralDataManager.Instance.Version);
-        OpenMenu(play, legate: false);
+        play.OpenMenu(legate: false);
         play.Press(KeyCode.Escape);
         play.WaitForScene("TitleScene");
         Assert.Equal(GameVersion.None, GeneralDataManager.Instance.Version);
@@ -159,13 +142,13 @@ public class MenuTests
     // A Legate game cleared by one run (the clear data it writes), and the menu of the next run.
     static MainMenuManager MenuAfterAClear(Play play)
     {
-        OpenMenu(play);
+        play.OpenMenu();
         GeneralDataManager.Instance.SetDefaultGeneralData();
         GeneralDataManager.Instance.UnlockedCharacter.Add(CharacterTypes.Mjolnir);
         ClearData.UpdateClearData(GeneralDataManager.Instance.Version);
         ClearData.SaveData();
         Restart(play);
-        return OpenMenu(play);
+        return play.OpenMenu();
     }
 
     [Fact]
@@ -177,7 +160,7 @@ public class MenuTests
         Assert.Contains("New Game+", GameHost.Screen());
         Assert.DoesNotContain("Continue", GameHost.Screen());
         play.Press(KeyCode.Escape);
-        OpenMenu(play, legate: false); // Princess is not cleared
+        play.OpenMenu(legate: false); // Princess is not cleared
         Assert.DoesNotContain("New Game+", GameHost.Screen());
     }
 
@@ -197,7 +180,7 @@ public class MenuTests
     public void OneLifeModeStartsANewOneLifeGame()
     {
         using var play = new Play();
-        OpenMenu(play);
+        play.OpenMenu();
         play.Press(KeyCode.DownArrow); // One Life Mode
         play.Press(KeyCode.Return);
         play.WaitForScene("StageScene");
@@ -209,10 +192,10 @@ public class MenuTests
     public void OneLifeModeWithItsSaveOpensTheMap()
     {
         using var play = new Play();
-        OpenMenu(play);
+        play.OpenMenu();
         SaveOnTheMap(StageID.NLI0020, GameDifficulty.OneLifeMode);
         Restart(play);
-        OpenMenu(play);
+        play.OpenMenu();
         Assert.DoesNotContain("Continue", GameHost.Screen()); // Continue is for the normal save
         play.Press(KeyCode.DownArrow);
         play.Press(KeyCode.Return);
@@ -225,7 +208,7 @@ public class MenuTests
     public void AOneLifeGameOverDeletesItsSave()
     {
         using var play = new Play();
-        OpenMenu(play);
+        play.OpenMenu();
         SaveOnTheMap(StageID.NLI0020, GameDifficulty.OneLifeMode);
         string save = Path.Combine(play.DataFolder, "SaveDataOneLifeModeLegate.dat");
         Assert.True(File.Exists(save));

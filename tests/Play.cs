@@ -38,6 +38,29 @@ public sealed class Play : IDisposable
         WaitForScene("StageScene");
     }
 
+    // Title, then CONFIRM once the title takes keys: the story choice.
+    public void OpenStoryChoice()
+    {
+        WaitForScene("TitleScene");
+        Wait(2.5f);
+        Press(KeyCode.Return);
+        WaitForScene(ConstantVariables.SceneName_CharacterSelectionScene);
+        Wait(1.5f);
+    }
+
+    // The story choice's Princess (or RIGHT: Legate), then the main menu once its fade lets it take keys.
+    public MainMenuManager OpenMenu(bool legate = true)
+    {
+        OpenStoryChoice();
+        if (legate)
+            Press(KeyCode.RightArrow);
+        Press(KeyCode.Return);
+        WaitForScene(ConstantVariables.SceneName_MainMenuScene);
+        var menu = UnityEngine.Object.FindObjectOfType<MainMenuManager>();
+        GameHost.StepUntil(() => !menu.Load);
+        return menu;
+    }
+
     public void Press(KeyCode key, int frames = 1) => GameHost.Press(key, frames);
 
     public void Wait(float seconds) => GameHost.Step((int)(seconds * 60f));

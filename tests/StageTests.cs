@@ -56,14 +56,7 @@ public class StageTests
     public void NewGameFromTheMenuSummonsThePartyRunsAndMeetsTheFirstBattle()
     {
         using var play = new Play();
-        play.WaitForScene("TitleScene");
-        play.Wait(2.5f);
-        play.Press(KeyCode.Return);
-        play.WaitForScene(ConstantVariables.SceneName_CharacterSelectionScene);
-        play.Wait(1.5f);
-        play.Press(KeyCode.Return);
-        play.WaitForScene(ConstantVariables.SceneName_MainMenuScene);
-        play.Wait(2f);
+        play.OpenMenu(legate: false);
         play.Press(KeyCode.Return);
         play.WaitForScene("StageScene");
 

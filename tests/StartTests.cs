@@ -39,14 +39,7 @@ public class StartTests
     public void StoryChoiceSetsTheVersionAndShowsTheMainMenu()
     {
         using var play = new Play();
-        play.WaitForScene("TitleScene");
-        play.Wait(2.5f);
-        play.Press(KeyCode.Return);
-        play.WaitForScene(ConstantVariables.SceneName_CharacterSelectionScene);
-        play.Wait(1.5f);
-        play.Press(KeyCode.RightArrow);
-        play.Press(KeyCode.Return);
-        play.WaitForScene(ConstantVariables.SceneName_MainMenuScene);
+        play.OpenMenu(legate: true);
         Assert.Equal(GameVersion.Legate, GeneralDataManager.Instance.Version);
         Assert.Contains("New Game", GameHost.Screen());
     }
@@ -55,11 +48,7 @@ public class StartTests
     public void CancelOnTheStoryChoiceGoesBackToTheTitle()
     {
         using var play = new Play();
-        play.WaitForScene("TitleScene");
-        play.Wait(2.5f);
-        play.Press(KeyCode.Return);
-        play.WaitForScene(ConstantVariables.SceneName_CharacterSelectionScene);
-        play.Wait(1.5f);
+        play.OpenStoryChoice();
         play.Press(KeyCode.Escape);
         play.WaitForScene("TitleScene");
         Assert.Equal(GameVersion.None, GeneralDataManager.Instance.Version);
