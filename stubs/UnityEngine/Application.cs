@@ -2,7 +2,6 @@
 // PlayerPrefs stored in a real file, Screen and QualitySettings as plain values, Debug to the console.
 using System;
 using System.Collections.Generic;
-using System.Globalization;
 using System.IO;
 using System.Text;
 
@@ -40,32 +39,28 @@ namespace UnityEngine
     // Each Set/Delete writes `<persistentDataPath>/PlayerPrefs.txt`: one `key<TAB>type<TAB>value` a line.
     public static class PlayerPrefs
     {
-        private static Dictionary<string, object> s_values;
+        private static Dictionary<string, string> s_values;
 
         private static string FilePath
         {
             get { return Path.Combine(Application.persistentDataPath, "PlayerPrefs.txt"); }
         }
 
-        private static Dictionary<string, object> Values
+        // One line a key: the key and its value, tab-separated.
+        private static Dictionary<string, string> Values
         {
             get
             {
                 if (s_values == null)
                 {
-                    s_values = new Dictionary<string, object>();
+                    s_values = new Dictionary<string, string>();
                     if (File.Exists(FilePath))
                     {
                         foreach (string line in File.ReadAllLines(FilePath, Encoding.UTF8))
                         {
                             string[] parts = line.Split('\t');
-                            if (parts.Length == 3)
-                            {
-                                string key = Unescape(parts[0]);
-                                string value = Unescape(parts[2]);
-                                s_values[key] = parts[1] == "i" ? int.Parse(value, CultureInfo.InvariantCulture)
-                                    : parts[1] == "f" ? float.Parse(value, CultureInfo.InvariantCulture) : (object)value;
-                            }
+                            if (parts.Length == 2)
+                                s_values[Unescape(parts[0])] = Unescape(parts[1]);
                         }
                     }
                 }
@@ -80,7 +75,7 @@ namespace UnityEngine
 
         public static string GetString(string key, string defaultValue = "")
         {
-            return Values.TryGetValue(key, out object v) && v is string s ? s : defaultValue;
+            return Values.TryGetValue(key, out string v) ? v : defaultValue;
         }
 
         public static bool HasKey(string key)
@@ -97,17 +92,13 @@ namespace UnityEngine
         public static void Save()
         {
             StringBuilder sb = new StringBuilder();
-            foreach (KeyValuePair<string, object> pair in Values)
-            {
-                string type = pair.Value is int ? "i" : pair.Value is float ? "f" : "s";
-                string value = pair.Value is float f ? f.ToString("R", CultureInfo.InvariantCulture) : Convert.ToString(pair.Value, CultureInfo.InvariantCulture);
-                sb.Append(Escape(pair.Key)).Append('\t').Append(type).Append('\t').Append(Escape(value)).Append('\n');
-            }
+            foreach (KeyValuePair<string, string> pair in Values)
+                sb.Append(Escape(pair.Key)).Append('\t').Append(Escape(pair.Value)).Append('\n');
             Directory.CreateDirectory(Application.persistentDataPath);
             File.WriteAllText(FilePath, sb.ToString(), new UTF8Encoding(false));
         }
 
-        private static void Set(string key, object value)
+        private static void Set(string key, string value)
         {
             Values[key] = value;
             Save();
