@@ -6,26 +6,11 @@ public class CombatTests
 {
     static BattleManager Battle => BattleManager.Instance;
 
-    static void WaitForBattle() => Assert.True(GameHost.StepUntil(() => StageManager.CurrentState == StageState.EngageBattle));
-
     static bool In(Actor a, StateTypes state) => a.States.ContainsKey(state) && a.CurrentState == a.States[state];
 
     static bool Attacking(Actor a) => In(a, StateTypes.Attack) || In(a, StateTypes.Combo) || In(a, StateTypes.Finisher);
 
     static Actor Ally(CharacterTypes type) => Battle.Allies.First(a => a.BaseStats.CharacterType == type);
-
-    // The troops attack in turn until `done`.
-    static void Fight(Play play, System.Func<bool> done)
-    {
-        for (int i = 0; i < 300 && !done(); i++)
-        {
-            play.Press(KeyCode.L);
-            GameHost.Step(10);
-            play.Press(KeyCode.K);
-            GameHost.Step(10);
-        }
-        Assert.True(done());
-    }
 
     // The leader's spell key, with UP or DOWN held for the other two spells.
     static void Cast(Play play, KeyCode direction = KeyCode.None)
@@ -41,7 +26,7 @@ public class CombatTests
     {
         using var play = new Play();
         play.NewGame(GameVersion.Princess);
-        WaitForBattle();
+        play.WaitForBattle();
         Assert.Equal(4, Battle.SuperAttackHitRequirement); // 1, and a slot more for the leader and each troop
         Actor apollon = Ally(CharacterTypes.Apollon);
         foreach (KeyCode key in new[] { KeyCode.L, KeyCode.K, KeyCode.L, KeyCode.K })
@@ -58,12 +43,12 @@ public class CombatTests
     {
         using var play = new Play();
         play.NewGame(GameVersion.Princess);
-        WaitForBattle();
+        play.WaitForBattle();
         Actor princess = Battle.AllyLeader;
         Cast(play);
         Assert.IsType<StayBehindState>(princess.CurrentState);
 
-        Fight(play, () => Battle.MainODGauge == 75); // the hits fill it up to CassandrasCoil's cost
+        play.Fight(() => Battle.MainODGauge == 75); // the hits fill it up to CassandrasCoil's cost
         int health = Battle.Enemies.Sum(e => e.Health);
         Cast(play);
         Assert.IsType<CassandrasCoil>(princess.CurrentState);
@@ -76,7 +61,7 @@ public class CombatTests
     {
         using var play = new Play();
         play.NewGame(GameVersion.Legate);
-        WaitForBattle();
+        play.WaitForBattle();
         Actor legate = Battle.AllyLeader;
         Actor longinus = Ally(CharacterTypes.Longinus);
         Assert.True(GameHost.StepUntil(() => longinus.Health < longinus.MaxHealth, 1200));
@@ -107,7 +92,7 @@ public class CombatTests
     {
         using var play = new Play(2); // a seed whose rolls bring these actions soon after the stage's opening
         play.NewGame(GameVersion.Princess);
-        WaitForBattle();
+        play.WaitForBattle();
         var seen = new System.Collections.Generic.HashSet<string>();
         string[] actions = { "SoldierMeleeA:Attack", "SoldierMeleeA:Block", "SoldierMeleeA:Skill1Cast", "SoldierMeleeA:Skill1Release", "SoldierBowA:Attack" };
         Assert.True(GameHost.StepUntil(() =>
@@ -131,8 +116,8 @@ public class CombatTests
         data.CurrentStageID = StageID.NPI0020; // as the first stage's result leads on to it
         LoadingManager.Instance.PreLoadLevel("StageScene");
         play.WaitForScene("StageScene");
-        WaitForBattle();
-        Fight(play, () => StageManager.CurrentState != StageState.EngageBattle);
+        play.WaitForBattle();
+        play.Fight(() => StageManager.CurrentState != StageState.EngageBattle);
         for (int i = 0; i < 200 && !(StageManager.CurrentState == StageState.EngageBattle && Battle.Enemies.Any(e => e.BaseStats.isBoss)); i++)
         {
             play.Press(KeyCode.Return); // the card and the dialogue before the boss
@@ -147,7 +132,7 @@ public class CombatTests
         Assert.True(GameHost.StepUntil(() => In(squire, StateTypes.Flinch), 40));
         Input.SetKey(KeyCode.Space, false);
 
-        Fight(play, () => In(squire, StateTypes.Break));
+        play.Fight(() => In(squire, StateTypes.Break));
         Assert.True(GameHost.StepUntil(() => squire.CurrentState is CrescentMoon, 600)); // it wakes up casting
     }
 
@@ -156,7 +141,7 @@ public class CombatTests
     {
         using var play = new Play(2); // a seed whose rolls bring these actions soon after the stage's opening
         play.NewGame(GameVersion.Princess);
-        WaitForBattle();
+        play.WaitForBattle();
         Projectile arrow = null;
         Assert.True(GameHost.StepUntil(() => (arrow = Object.FindObjectsOfType<Projectile>().FirstOrDefault(p => p.enabled && p.IsEnemy)) != null, 900));
         Assert.IsType<Arrow02a>(arrow);

@@ -6,8 +6,6 @@ public class IntroTests
 {
     static BattleManager Battle => BattleManager.Instance;
 
-    static void WaitForBattle() => Assert.True(GameHost.StepUntil(() => StageManager.CurrentState == StageState.EngageBattle));
-
     [Fact]
     public void TheStageOpensBehindTheCurtainWithItsNamesWhichFadeThenThePartyMeetsTheFirstBattle()
     {
@@ -25,7 +23,7 @@ public class IntroTests
         Assert.DoesNotContain("BGTexture", GameHost.Screen());
         Assert.True(GameHost.StepUntil(() => StageManager.CurrentState == StageState.Running && Battle.Allies.All(a => a.CurrentState is RunningState), 120));
         Assert.True(GameHost.StepUntil(() => !GameHost.Screen().Contains("Whisperwood Road"), 600));
-        WaitForBattle();
+        play.WaitForBattle();
         Assert.Equal(new[] { CharacterTypes.SoldierMeleeA, CharacterTypes.SoldierMeleeA, CharacterTypes.SoldierBowA }, Battle.Enemies.Select(e => e.BaseStats.CharacterType));
 
         // The first stage, not yet cleared, can't be forfeited: its menu only resumes.
@@ -47,7 +45,7 @@ public class IntroTests
     {
         using var play = new Play();
         play.NewGame(GameVersion.Legate, StageID.NLI0010);
-        WaitForBattle();
+        play.WaitForBattle();
         play.Press(KeyCode.P);
         Assert.True(BattleManager.IsPaused);
         string screen = GameHost.Screen();

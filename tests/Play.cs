@@ -61,6 +61,26 @@ public sealed class Play : IDisposable
         return menu;
     }
 
+    public void WaitForBattle()
+    {
+        if (!GameHost.StepUntil(() => StageManager.CurrentState == StageState.EngageBattle))
+            throw new Exception("no battle started");
+    }
+
+    // The troops attack in turn (ACTION_2, ACTION_3) until `done`.
+    public void Fight(Func<bool> done)
+    {
+        for (int i = 0; i < 500 && !done(); i++)
+        {
+            Press(KeyCode.L);
+            GameHost.Step(10);
+            Press(KeyCode.K);
+            GameHost.Step(10);
+        }
+        if (!done())
+            throw new Exception("the fight did not reach its end");
+    }
+
     public void Press(KeyCode key, int frames = 1) => GameHost.Press(key, frames);
 
     public void Wait(float seconds) => GameHost.Step((int)(seconds * 60f));

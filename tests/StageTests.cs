@@ -8,21 +8,6 @@ public class StageTests
 
     static bool Attacking(Actor a) => a.CurrentState == a.States[StateTypes.Attack] || a.CurrentState == a.States[StateTypes.Combo] || a.CurrentState == a.States[StateTypes.Finisher];
 
-    static void WaitForBattle() => Assert.True(GameHost.StepUntil(() => StageManager.CurrentState == StageState.EngageBattle));
-
-    // The troops attack in turn until the battle (or the dialogue's wait) is over.
-    static void Fight(Play play, System.Func<bool> over)
-    {
-        for (int i = 0; i < 500 && !over(); i++)
-        {
-            play.Press(KeyCode.L);
-            GameHost.Step(10);
-            play.Press(KeyCode.K);
-            GameHost.Step(10);
-        }
-        Assert.True(over());
-    }
-
     static void ConfirmUntil(Play play, System.Func<bool> done)
     {
         for (int i = 0; i < 100 && !done(); i++)
@@ -70,7 +55,7 @@ public class StageTests
         Assert.True(BackgroundMovementManager.Instance.DistanceTraveled > distance);
         Assert.IsType<BattleEventEncounter>(Assert.Single(StageManager.EncounterList));
 
-        WaitForBattle();
+        play.WaitForBattle();
         Assert.Equal(new[] { CharacterTypes.SoldierMeleeA, CharacterTypes.SoldierMeleeA, CharacterTypes.SoldierBowA }, Battle.Enemies.Select(e => e.BaseStats.CharacterType));
         Assert.Equal(0f, BackgroundMovementManager.Instance.Speed);
     }
@@ -80,7 +65,7 @@ public class StageTests
     {
         using var play = new Play();
         play.NewGame(GameVersion.Legate);
-        WaitForBattle();
+        play.WaitForBattle();
         GameHost.Step(30);
         Actor longinus = Battle.Allies[0];
         Actor target = longinus.GetFrontmostActor();
@@ -111,7 +96,7 @@ public class StageTests
     {
         using var play = new Play();
         play.NewGame(GameVersion.Legate);
-        WaitForBattle();
+        play.WaitForBattle();
         Assert.True(GameHost.StepUntil(() => Battle.Enemies.Any(e => !e.IsRanged && Attacking(e))));
         play.Press(KeyCode.K); // Winchester spends an action point
         GameHost.Step(5);
@@ -136,8 +121,8 @@ public class StageTests
     {
         using var play = new Play();
         play.NewGame(GameVersion.Legate);
-        WaitForBattle();
-        Fight(play, () => StageManager.CurrentState != StageState.EngageBattle);
+        play.WaitForBattle();
+        play.Fight(() => StageManager.CurrentState != StageState.EngageBattle);
         Assert.True(GameHost.StepUntil(() => StageManager.CurrentState == StageState.Running, 600));
         Assert.IsType<UpgradeEventEncounter>(Assert.Single(StageManager.EncounterList));
 
@@ -146,7 +131,7 @@ public class StageTests
         Assert.NotNull(Battle.EnemyLeader);
         ConfirmUntil(play, () => StageManager.CurrentState == StageState.EngageBattle);
         CloseTutorial(play);
-        Fight(play, () => Battle.EnemyLeader == null || Battle.EnemyLeader.Health <= 0);
+        play.Fight(() => Battle.EnemyLeader == null || Battle.EnemyLeader.Health <= 0);
         Assert.True(GameHost.StepUntil(() => StageManager.CurrentState == StageState.EventDialogue, 600));
         ConfirmUntil(play, () => StageManager.CurrentState != StageState.EventDialogue);
 
@@ -167,7 +152,7 @@ public class StageTests
     {
         using var play = new Play();
         play.NewGame(GameVersion.Legate);
-        WaitForBattle();
+        play.WaitForBattle();
         KillLeaderAndWaitForMenu();
         string screen = GameHost.Screen();
         Assert.Contains("Retry", screen);
@@ -186,8 +171,8 @@ public class StageTests
     {
         using var play = new Play();
         play.NewGame(GameVersion.Legate, StageID.NLI0010);
-        WaitForBattle();
-        Fight(play, () => StageManager.CurrentState != StageState.EngageBattle);
+        play.WaitForBattle();
+        play.Fight(() => StageManager.CurrentState != StageState.EngageBattle);
         Assert.True(GameHost.StepUntil(() => StageManager.CurrentState == StageState.EventDialogue, 4000));
         ConfirmUntil(play, () => StageManager.CurrentState == StageState.EngageBattle);
         CloseTutorial(play);
