@@ -167,6 +167,31 @@ public class StageTests
     }
 
     [Fact]
+    public void WithTheAlliesGoneEnemyHitsBringTheLeaderDownToTheGameOver()
+    {
+        using var play = new Play();
+        play.NewGame(GameVersion.Princess);
+        play.WaitForBattle();
+        foreach (Actor ally in Battle.Allies.ToArray())
+            ally.Health = 0;
+        Assert.True(GameHost.StepUntil(() => Battle.Allies.Count == 0, 600));
+        var log = new System.Collections.Generic.List<string>();
+        var output = Debug.Output;
+        Debug.Output = log.Add;
+        try
+        {
+            Assert.True(GameHost.StepUntil(() => Battle.IsGameOver, 20000));
+        }
+        finally
+        {
+            Debug.Output = output;
+        }
+        Assert.Equal(0, Battle.AllyLeader.Health);
+        Assert.Contains("loc = Seismic Slash", log);
+        Assert.DoesNotContain(log, l => l.StartsWith("Exception"));
+    }
+
+    [Fact]
     public void DefeatInTheBossBattleOfAClearedStageOffersTheCheckpointAndTheMap()
     {
         using var play = new Play();
