@@ -139,14 +139,18 @@ public class MenuTests
         Assert.Equal(GameVersion.None, GeneralDataManager.Instance.Version);
     }
 
-    // A Legate game cleared by one run (the clear data it writes), and the menu of the next run.
+    // A Legate game cleared by one run (its last stage through the stage clear, which writes the clear data),
+    // and the menu of the next run.
     static MainMenuManager MenuAfterAClear(Play play)
     {
         play.OpenMenu();
         GeneralDataManager.Instance.SetDefaultGeneralData();
         GeneralDataManager.Instance.UnlockedCharacter.Add(CharacterTypes.Mjolnir);
-        ClearData.UpdateClearData(GeneralDataManager.Instance.Version);
-        ClearData.SaveData();
+        GeneralDataManager.Instance.CurrentStageID = StageID.NLI0020;
+        LoadingManager.Instance.PreLoadLevel("StageScene");
+        play.WaitForScene("StageScene");
+        GeneralDataManager.Instance.UpdateUnlockedStageID(StageManager.Instance.UnlockedStageID); // as the boss's defeat does
+        Assert.True(GeneralDataManager.Instance.GameCleared);
         Restart(play);
         return play.OpenMenu();
     }
