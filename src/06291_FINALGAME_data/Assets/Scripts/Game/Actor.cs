@@ -1680,13 +1680,24 @@ public class Actor : BaseActor
         }
     }
 
+    // The level SetBaseStat grows the stats with.
+    private int StatLevel
+    {
+        get { return LevelModifier + (IsEnemy ? StageManager.Instance.m_data.EnemyLevelBoost : 0); }
+    }
+
+    private int LeveledStat(float baseValue, float growth, float factor)
+    {
+        return Mathf.FloorToInt((baseValue + (StatLevel * growth) + (baseValue * 0.05f * StatLevel)) * factor);
+    }
+
     public void UpgradeHP(float addedFactor)
     {
         BattleManager.Instance.HpUpEffect(this);
         HPFactor += addedFactor;
 
         float modifier = HealthPercentage;
-        MaxHealth = Mathf.FloorToInt(BaseStats.MaxHealth * HPFactor);
+        MaxHealth = LeveledStat(BaseStats.MaxHealth, BaseStats.MaxHealthGrowth, HPFactor);
         Health = Mathf.FloorToInt(modifier * MaxHealth);
         BattleManager.Instance.UpdateCharacterMaxHP(BattleManager.Instance.GetActorFormation(BaseStats.CharacterType));
     }
@@ -1697,7 +1708,7 @@ public class Actor : BaseActor
         HPFactor = addedFactor;
 
         float modifier = HealthPercentage;
-        MaxHealth = Mathf.FloorToInt(BaseStats.MaxHealth * HPFactor);
+        MaxHealth = LeveledStat(BaseStats.MaxHealth, BaseStats.MaxHealthGrowth, HPFactor);
         Health = Mathf.FloorToInt(modifier * MaxHealth);
         BattleManager.Instance.UpdateCharacterMaxHP(BattleManager.Instance.GetActorFormation(BaseStats.CharacterType));
     }
@@ -1706,18 +1717,18 @@ public class Actor : BaseActor
     {
         BattleManager.Instance.AttackUpEffect(this);
         ATKFactor += addedFactor;
-        SlashingDamage = (int)(BaseStats.SlashingDamage * ATKFactor);
-        PiercingDamage = (int)(BaseStats.PiercingDamage * ATKFactor);
-        CrushingDamage = (int)(BaseStats.CrushingDamage * ATKFactor);
+        SlashingDamage = LeveledStat(BaseStats.SlashingDamage, BaseStats.SlashingDamageGrowth, ATKFactor);
+        PiercingDamage = LeveledStat(BaseStats.PiercingDamage, BaseStats.PiercingDamageGrowth, ATKFactor);
+        CrushingDamage = LeveledStat(BaseStats.CrushingDamage, BaseStats.CrushingDamageGrowth, ATKFactor);
     }
 
     public void SetATK(float addedFactor)
     {
         BattleManager.Instance.AttackUpEffect(this);
         ATKFactor = addedFactor;
-        SlashingDamage = (int)(BaseStats.SlashingDamage * ATKFactor);
-        PiercingDamage = (int)(BaseStats.PiercingDamage * ATKFactor);
-        CrushingDamage = (int)(BaseStats.CrushingDamage * ATKFactor);
+        SlashingDamage = LeveledStat(BaseStats.SlashingDamage, BaseStats.SlashingDamageGrowth, ATKFactor);
+        PiercingDamage = LeveledStat(BaseStats.PiercingDamage, BaseStats.PiercingDamageGrowth, ATKFactor);
+        CrushingDamage = LeveledStat(BaseStats.CrushingDamage, BaseStats.CrushingDamageGrowth, ATKFactor);
     }
 
     public void UpgradeDEF(float addedFactor)
@@ -1770,14 +1781,14 @@ public class Actor : BaseActor
     {
         BattleManager.Instance.SpeedUpEffect(this);
         ATBRechargeRateFactor += addedFactor;
-        ATBRechargeRate = Mathf.FloorToInt(BaseStats.ATBRechargeRate * ATBRechargeRateFactor);
+        ATBRechargeRate = Mathf.FloorToInt((BaseStats.ATBRechargeRate + (StatLevel * BaseStats.ATBRechargeRateGrowth)) * ATBRechargeRateFactor);
     }
 
     public void SetAPRechargeRate(float addedFactor)
     {
         BattleManager.Instance.SpeedUpEffect(this);
         ATBRechargeRateFactor = addedFactor;
-        ATBRechargeRate = Mathf.FloorToInt(BaseStats.ATBRechargeRate * ATBRechargeRateFactor);
+        ATBRechargeRate = Mathf.FloorToInt((BaseStats.ATBRechargeRate + (StatLevel * BaseStats.ATBRechargeRateGrowth)) * ATBRechargeRateFactor);
     }
 
     void Update()
@@ -2375,7 +2386,10 @@ public class Actor : BaseActor
                         List<Actor> enemies = new List<Actor>(GetActors(true));
                         enemies.Remove(this);
                         enemies.Shuffle();
-                        enemies[0].SetState(StateTypes.Skill1Release);
+                        if (enemies.Count > 0)
+                        {
+                            enemies[0].SetState(StateTypes.Skill1Release);
+                        }
                     }
                 }
                 else
@@ -3727,7 +3741,7 @@ public class Actor : BaseActor
                     index = ProjectileList.Length - 1;
                 }
 
-                if (Traits.ContainsKey(TraitTypes.Aim) && ProjectileList.Length >= 10)
+                if (Traits.ContainsKey(TraitTypes.Aim) && ProjectileList.Length > 10)
                 {
                     index = 10;
                 }
