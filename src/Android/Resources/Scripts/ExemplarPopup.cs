@@ -168,7 +168,7 @@ public class ExemplarPopup : MonoBehaviour
 			}
 		}
 
-		if (DeathblowName[m_deathblowIdx].text != string.Empty)
+		if (m_deathblowIdx < m_availableDeathblowCount)
 		{
 			m_deathblowData = DeathblowDataManager.InverseLookup[DeathblowName[m_deathblowIdx].text];
 		}
@@ -434,7 +434,7 @@ public class ExemplarPopup : MonoBehaviour
 
 	public void MoveCursorUp()
 	{
-		if (m_isDeathblowSelection)
+		if (m_isDeathblowSelection && m_availableDeathblowCount > 0)
 		{
 			AudioController.Play("ui_cursor");
 			m_deathblowIdx = (m_deathblowIdx + m_availableDeathblowCount - 1) % m_availableDeathblowCount;
@@ -444,7 +444,7 @@ public class ExemplarPopup : MonoBehaviour
 
 	public void MoveCursorDown()
 	{
-		if (m_isDeathblowSelection)
+		if (m_isDeathblowSelection && m_availableDeathblowCount > 0)
 		{
 			AudioController.Play("ui_cursor");
 			m_deathblowIdx = (m_deathblowIdx + 1) % m_availableDeathblowCount;
