@@ -65,7 +65,7 @@ public class MicenaBehaviourBackup : AIBehaviour
             BattleManager.Instance.ShowSkillName("d_Soul_Shield", m_actor.IsEnemy);
             m_actor.AddOrUpdateTraits(TraitTypes.Aegis, -1f, 100, false);
         }
-        else
+        else if(!(r < 65 && m_actor.HealthPercentage < 0.65f))
         {   
             SummonMonster();
         }
