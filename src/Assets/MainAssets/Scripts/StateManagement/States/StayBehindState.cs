@@ -23,6 +23,7 @@ public class StayBehindState : BehaviourState
 
     private void StayBehindInitialize(params object[] Parameters)
     {
+        m_moveDestination = m_actor.Position;
         if (BattleManager.Instance.MagicJammer)
         {
             BattleManager.Instance.SetMagicJammer(false, false);
