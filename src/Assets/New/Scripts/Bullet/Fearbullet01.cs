@@ -27,6 +27,7 @@ public class Fearbullet01 : Projectile
 	{
 		this.Targeting = TargetingType.rear;
 		base.SetValue(actor, spawnPoint, isFinisher, speed);
+		this.defaultPos = spawnPoint;
 		this.MotionModifier = 1.5f;
 		this.KnockbackModifier = 450f;
 		this.IsExplosive = true;
@@ -67,6 +68,6 @@ public class Fearbullet01 : Projectile
 		{
 			base.transform.position += new Vector3(0f, -60f, 0f) * BattleManager.TimeScale * Time.deltaTime;
 		}
-		this.hSpeed += this.acceleration * BattleManager.TimeScale;
+		this.hSpeed += this.acceleration * BattleManager.TimeScale * Time.deltaTime;
 	}
 }
