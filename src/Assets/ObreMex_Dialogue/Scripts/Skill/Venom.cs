@@ -27,7 +27,8 @@ public class Venom : SkillReleaseState
             BattleManager.Instance.SpellActivateEffect(m_actor);
 
             Actor front = m_actor.GetFrontmostActor(false);
-            front.AddOrUpdateTraits(TraitTypes.Venom, 10f, 100, true);
+            if (front != null)
+                front.AddOrUpdateTraits(TraitTypes.Venom, 10f, 100, true);
             m_actor.SkillRelease = false;
         }
     }
