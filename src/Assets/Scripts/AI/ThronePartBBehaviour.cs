@@ -29,6 +29,10 @@ public class ThronePartBBehaviour : AIBehaviour
             BattleManager.Instance.ShowSkillName("d_Fire_Eater", m_actor.IsEnemy);
             m_actor.RemoveTraits(TraitTypes.Burn);
             m_actor.SetState(StateTypes.Skill3Cast);
+            Decision = true;
+            m_actor.CurrentATBPercentage = 0f;
+            BattleManager.Instance.CurrentAttacker = m_actor;
+            return;
         }
 
         int random = UnityEngine.Random.Range(0, 100);
