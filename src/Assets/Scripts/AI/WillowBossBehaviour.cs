@@ -50,6 +50,10 @@ public class WillowBossBehaviour : AIBehaviour
         if (BattleManager.Instance.Enemies.Count == 1)
         {
             m_actor.SetState(StateTypes.WillowSummonHydraState);
+            Decision = true;
+            perfectBlockReset = false;
+            BattleManager.Instance.CurrentAttacker = m_actor;
+            return;
         }
 
 
