@@ -3,11 +3,12 @@ using UnityEngine;
 
 public class Shear01a : Projectile
 {
-    private float YSpeed = Random.Range(-5f, 5f);
+    private float YSpeed;
 
     protected override void Awake()
     {
         base.Awake();
+        YSpeed = Random.Range(-5f, 5f);
         DEFAULT_SPEED = 15f;
     }
 
