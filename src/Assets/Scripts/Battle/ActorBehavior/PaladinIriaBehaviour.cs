@@ -44,6 +44,10 @@ public class PaladinIriaBehaviour : AIBehaviour
                     }
 
                 }
+                else
+                {
+                    currentAPDecision -= (int)m_actor.CurrentATBPercentage;
+                }
             }
             else if (randomNumber > 60)
             {
@@ -73,6 +77,10 @@ public class PaladinIriaBehaviour : AIBehaviour
                 {
                     currentAPDecision = (Random.Range(0, 3) + 1) * 100;
                 }
+            }
+            else
+            {
+                currentAPDecision -= (int)m_actor.CurrentATBPercentage;
             }
         }
 
