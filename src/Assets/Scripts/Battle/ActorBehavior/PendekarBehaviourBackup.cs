@@ -73,6 +73,11 @@ public class PendekarBehaviourBackup : AIBehaviour
         }
         else // Balanced
         {
+            if (PerfectBlocked == 1)
+            {
+                PerfectBlocked = 0;
+                return;
+            }
             
             if (randomNumber < 34)
             {
