@@ -309,6 +309,11 @@ namespace DG.Tweening
     // As DOTween's, these take a null or dead tween quietly.
     public static class TweenExtensions
     {
+        public static bool IsActive(this Tween t)
+        {
+            return t != null && t.m_Active;
+        }
+
         public static void Kill(this Tween t, bool complete = false)
         {
             if (t != null)

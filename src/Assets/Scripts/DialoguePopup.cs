@@ -45,6 +45,7 @@ public class DialoguePopup : MonoBehaviour {
     private int m_actionIdx = 0;
     private SceneData m_loadedScene = null;
     private bool m_isSkippable = false;
+    private static Sequence m_pendingSeq = null;
     // --
 
     // MISC
@@ -435,6 +436,7 @@ public class DialoguePopup : MonoBehaviour {
         {
             Sequence seq = DOTween.Sequence();
             seq.AppendInterval(float.Parse((string)delayAction.Parameters[0], NumberStyles.Any, new CultureInfo("en-US")));
+            m_pendingSeq = seq;
             seq.AppendCallback(NextAction);
             seq.Play();
         } else
@@ -447,6 +449,7 @@ public class DialoguePopup : MonoBehaviour {
     {
         DialoguePortraitManager.ChangeBG((string)BGAction.Parameters[0], (string)BGAction.Parameters[1]);
         Sequence seq = DOTween.Sequence();
+        m_pendingSeq = seq;
         seq.AppendInterval(.5f);
         seq.AppendCallback(NextAction);
         seq.Play();
@@ -831,6 +834,7 @@ public class DialoguePopup : MonoBehaviour {
             if (!isFastForward && Instance.m_isSkippable)
             {
                 isFastForward = true;
+                if (m_pendingSeq.IsActive()) m_pendingSeq.Kill();
                 NextAction();
             } 
         }
