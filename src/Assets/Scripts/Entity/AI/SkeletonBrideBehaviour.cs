@@ -34,6 +34,8 @@ public class SkeletonBrideBehaviour : AIBehaviour
                     m_actor.SetState(StateTypes.Skill1Cast);
                     m_actor.CurrentATBPercentage = 0;
                     Decision = true;
+                    BattleManager.Instance.CurrentAttacker = m_actor;
+                    return;
                 }
             }
         }
