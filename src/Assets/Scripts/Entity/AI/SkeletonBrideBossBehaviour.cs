@@ -42,6 +42,7 @@ public class SkeletonBrideBossBehaviour : AIBehaviour
             m_actor.SetState(StateTypes.Break);
             m_actor.RemoveTraits(TraitTypes.SkeletonBrideBossWeakness);
             m_actor.RemoveTraits(TraitTypes.Aegis);
+            Decision = true;
         }
 
         if (m_actor.Traits.ContainsKey(TraitTypes.Seal))
