@@ -73,6 +73,7 @@ public class SquireFinalBossBehaviour : AIBehaviour
 
             ((ChargeState)m_actor.States[StateTypes.Preparation]).AfterChargeState=StateTypes.SquireSuperComboState;
             m_actor.SetState(StateTypes.Preparation);
+            return;
 
         }
 
