@@ -304,7 +304,7 @@ public class PartySelectionPopup : MonoBehaviour
 			}
 		}
 		
-		if (DeathblowName[m_deathblowIdx].text != string.Empty)
+		if (DeathblowName[m_deathblowIdx].text != string.Empty && DeathblowName[m_deathblowIdx].text != "-")
 		{
 			m_deathblowData = DeathblowDataManager.InverseLookup[DeathblowName[m_deathblowIdx].text];
 			
@@ -720,7 +720,7 @@ public class PartySelectionPopup : MonoBehaviour
 	
 	public void MoveCursorUp()
 	{
-		if (m_isDeathblowSelection == true && m_isConfirmation == false)
+		if (m_isDeathblowSelection == true && m_isConfirmation == false && m_availableDeathblowCount > 0)
 		{
 			AudioController.Play("ui_cursor");
 			
@@ -732,7 +732,7 @@ public class PartySelectionPopup : MonoBehaviour
 	
 	public void MoveCursorDown()
 	{
-		if (m_isDeathblowSelection == true && m_isConfirmation == false)
+		if (m_isDeathblowSelection == true && m_isConfirmation == false && m_availableDeathblowCount > 0)
 		{
 			AudioController.Play("ui_cursor");
 			
