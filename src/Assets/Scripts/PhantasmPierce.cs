@@ -50,7 +50,7 @@ public class PhantasmPierce : SkillReleaseState
 
             List<Actor> enemies = m_actor.GetActors(false);
             enemyNumber = enemies.Count;
-            m_actor.MotionModifier += enemyNumber / 2;
+            m_actor.MotionModifier += enemyNumber / 2f;
             AudioController.Play("phantasm_fall");
 
             var crystalSeq = DOTween.Sequence();
