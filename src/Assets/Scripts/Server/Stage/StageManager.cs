@@ -933,7 +933,7 @@ public class StageManager:MonoBehaviour
             }
             else
             {
-                if (i < EffectPool.Count)
+                if (EffectPool.Count > 0)
                 {
                     idx = UnityEngine.Random.Range(0, EffectPool.Count);
                     newGem.AddEffect(EffectPool[idx], EffectPool[idx].UpgradeAlignment);
