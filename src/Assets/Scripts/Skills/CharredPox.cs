@@ -53,7 +53,7 @@ public class CharredPox : SkillReleaseState
 					{
 						enemies [i].sb.ShowText ("h_extraDamage", Color.yellow, 1.0f);
 						m_actor.KnockbackModifier = 450f ;
-						enemies [i].GetDamage (enemies [i], 1.00f, true, true, AttackType.Fireball, true);
+						enemies [i].GetDamage (m_actor, 1.00f, true, true, AttackType.Fireball, true);
 						enemies [i].RemoveTraits (TraitTypes.Burn);
 					}
 					else
