@@ -83,6 +83,6 @@ public class Bee01Backup: Projectile {
         {
             
         }
-        hSpeed += acceleration * BattleManager.TimeScale;
+        hSpeed += acceleration * BattleManager.TimeScale * Time.deltaTime;
     }
 }
