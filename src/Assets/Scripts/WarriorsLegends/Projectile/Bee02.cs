@@ -54,6 +54,6 @@ public class Bee02: Projectile {
         {
 
         }
-        hSpeed += acceleration * BattleManager.TimeScale;
+        hSpeed += acceleration * BattleManager.TimeScale * Time.deltaTime;
     }
 }
