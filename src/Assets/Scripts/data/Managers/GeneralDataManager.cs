@@ -764,13 +764,13 @@ public class GeneralDataManager
 
 		Debug.Log("Add current ID to clear stage list " + CurrentStageID);
 
-		if (ClearedStageID.Contains(CurrentStageID))
+		if (ClearedStageID.Contains(currentStageData.ID))
 		{
-			Debug.Log("ClearedStageID already contained : " + CurrentStageID);
+			Debug.Log("ClearedStageID already contained : " + currentStageData.ID);
 		}
 		else
 		{
-			ClearedStageID.Add(CurrentStageID);
+			ClearedStageID.Add(currentStageData.ID);
 		}
 
 		for (int i = 0; i < ClearedStageID.Count; i++) {
@@ -872,7 +872,7 @@ public class GeneralDataManager
                 {
                     if (Difficulty != GameDifficulty.NewGamePlus)
                     {
-						UnlockedCharacter.Insert (UnlockedCharacter.IndexOf (affectedCharacter), chaosCharacter);
+						UnlockedCharacter.Insert (UnlockedCharacter.Contains (affectedCharacter) ? UnlockedCharacter.IndexOf (affectedCharacter) : UnlockedCharacter.Count, chaosCharacter);
 						UnlockedCharacter.Remove(affectedCharacter);
 						FirstEvolution = true;
                     }
@@ -923,7 +923,7 @@ public class GeneralDataManager
                 {
                     if (Difficulty != GameDifficulty.NewGamePlus)
                     {
-						UnlockedCharacter.Insert (UnlockedCharacter.IndexOf (affectedCharacter), orderCharacter);
+						UnlockedCharacter.Insert (UnlockedCharacter.Contains (affectedCharacter) ? UnlockedCharacter.IndexOf (affectedCharacter) : UnlockedCharacter.Count, orderCharacter);
 						UnlockedCharacter.Remove(affectedCharacter);
 						FirstEvolution = true;
                     }
