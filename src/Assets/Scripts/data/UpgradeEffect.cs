@@ -94,7 +94,7 @@ public class UpgradeEffect
                 case UpgradesType.BlockRateUp: actor.UpgradeBlock(factor); AddIcon(actor, UpgradeEffectIcon.BlockRateUp); break;
                 case UpgradesType.BlockRateSet: actor.SetBlock(factor); AddIcon(actor, UpgradeEffectIcon.BlockRateUp); break;
                 case UpgradesType.CriticalRateUp: actor.UpgradeCriticalRate(factor); AddIcon(actor, UpgradeEffectIcon.CriticalChanceUp); break;
-                case UpgradesType.CriticalRateSet: actor.SetCriticalRate(value); AddIcon(actor, UpgradeEffectIcon.CriticalChanceUp); break;
+                case UpgradesType.CriticalRateSet: actor.SetCriticalRate(factor); AddIcon(actor, UpgradeEffectIcon.CriticalChanceUp); break;
                 case UpgradesType.GiveTrait: actor.AddOrUpdateTraits((TraitTypes)value, UpgradeParameter[1]); break;
             }
         }
