@@ -544,6 +544,13 @@ public class EquipmentPopup : MonoBehaviour
 	{
 		// Remove data from list
 		GeneralDataManager.Instance.GemData.Remove(Equipment[m_equipmentCursorIndex].Data);
+
+		// Set default spell
+		if (Equipment[m_equipmentCursorIndex].Data.ContainedSpell != SkillID.None)
+		{
+			EquipedSpellIcon[m_equipmentCursorIndex].spriteName = m_defaultSpellList[m_equipmentCursorIndex].ToString();
+			GeneralDataManager.Instance.EquipedSpellList[m_equipmentCursorIndex] = m_defaultSpellList[m_equipmentCursorIndex];
+		}
 		
 		string[] equipedGems = GeneralDataManager.Instance.EquipedGem;
 		equipedGems[m_equipmentCursorIndex] = string.Empty;
