@@ -149,7 +149,10 @@ public class EquipmentItem : MonoBehaviour
         ItemIcon.color = newColor;
         ItemIconBG.color = newColor;
         SpellIcon.color = newColor;
-        EmptyLabel.color = newColor;
+        if (EmptyLabel != null)
+        {
+            EmptyLabel.color = newColor;
+        }
         ItemName.color = newColor;
         for (int i = 0; i < ItemEffect.Length; i++)
         {
