@@ -79,7 +79,7 @@ public class PolarCoordinate : MonoBehaviour
         {
             foreach (var r in childRenderers)
             {
-                if (r != null)
+                if (r != null && r != cachedRenderer)
                     r.sortingOrder = Mathf.RoundToInt((_position.z * childDepthScale) + parentDepth);
             }
         }
