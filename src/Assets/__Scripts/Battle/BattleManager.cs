@@ -205,9 +205,10 @@ public partial class BattleManager : MonoBehaviour {
 			for (int i = 0; i < BattleEventPool.Count; i++) {
 				if (BattleEventPool[i].EventTrigger == BattleEventTrigger.BattleEnd) {
 					BattleEventPool[i].ExecuteEvent();
-					break;
+					return;
 				}
 			}
+			StartCoroutine(EndBattle());
 		}
 		else {
 			StartCoroutine(EndBattle());
