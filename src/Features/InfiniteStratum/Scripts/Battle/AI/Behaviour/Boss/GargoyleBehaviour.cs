@@ -68,6 +68,8 @@ public class GargoyleBehaviour : AIBehaviour
 			m_actor.SetState( StateTypes.GargoylePetrifyState ) ;
 
 			Decision = true ;
+
+			return ;
 		}
 
 		if ( m_actor.CurrentATBPercentage < 100f )
