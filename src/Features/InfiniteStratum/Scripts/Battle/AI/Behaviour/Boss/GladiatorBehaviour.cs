@@ -27,6 +27,8 @@ public class GladiatorBehaviour : AIBehaviour
             m_actor.SetState(StateTypes.Counter);
             m_actor.RemoveTraits(TraitTypes.Defenseless);
             counterUsed = true;
+            Decision = true;
+            return;
         }
         
         if (m_actor.CurrentState == m_actor.States[StateTypes.Idle])
