@@ -61,7 +61,7 @@ public class LeechingFrost : SkillReleaseState
                     Actor target = enemies[i];
                     if (target != null)
                     {
-                        List<Actor> targetAllies = target.GetActors(true);
+                        List<Actor> targetAllies = m_actor.GetActors(true);
                         m_actor.AddOrUpdateTraits(TraitTypes.Coatslow, -2, 75, false);
                         m_actor.AddOrUpdateTraits(TraitTypes.CoatCripple, -2, 75, false);
                         if (target.Traits.ContainsKey(TraitTypes.Aegis) && target != null)
