@@ -166,6 +166,8 @@ public class Gem
 							Name += "闪光";
 						}else if (LocalizationManager.CurrentLanguage == "TraditionalChinese" && LocalizationManager.HasLanguage ("TraditionalChinese")) {
 							Name += "閃光";
+						} else {
+							Name += "Swift";
 						}
 						break;
 					case SkillID.TarquiniusCourage:
@@ -314,7 +316,7 @@ public class Gem
 				if (LocalizationManager.CurrentLanguage == "Japanese" && LocalizationManager.HasLanguage ("Japanese")) {
 					Name = "煌きの";
 				} else if (LocalizationManager.CurrentLanguage == "Russian" && LocalizationManager.HasLanguage ("Russian")) {
-					Name = "祝福";
+					Name = "Блестящий";
 				}else if (LocalizationManager.CurrentLanguage == "Chinese" && LocalizationManager.HasLanguage ("Chinese")) {
 					Name = "光辉";
 				}else if (LocalizationManager.CurrentLanguage == "TraditionalChinese" && LocalizationManager.HasLanguage ("TraditionalChinese")) {
