@@ -144,6 +144,11 @@ public class DialoguePortraitManager : UnityEngine.MonoBehaviour
 
             Actors.Remove(tag);
 
+            if (CurrentActor == toRemove)
+            {
+                CurrentActor = null;
+            }
+
 
         }
     }
