@@ -51,7 +51,7 @@ public class BehaviourTrait
     public float Duration
     {
         get => m_duration;
-        set => m_duration = Mathf.Max(0, value);
+        set => m_duration = value;
     }
     #endregion
     #region Public Functions 
@@ -219,8 +219,8 @@ public class BehaviourTrait
                 {
                     m_vfxItem[i].VFXPS.Pause();
                 }
-                return;
             }
+            return;
         }
         else
         {
