@@ -64,6 +64,7 @@ public class GoldManticoreBehaviour : AIBehaviour
 				UnityEngine.Debug.Log ("init\'d");
 				m_actor.SetState (StateTypes.Finisher);
 				Decision = true;
+				return;
 			}
 		}
 
@@ -77,6 +78,7 @@ public class GoldManticoreBehaviour : AIBehaviour
 			UnityEngine.Debug.Log ("init\'d");
 			m_actor.SetState (StateTypes.Finisher);
 			Decision = true;
+			return;
 		}
 
 		if (PerfectBlocked >= 1) {
