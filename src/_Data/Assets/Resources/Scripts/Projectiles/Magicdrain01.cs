@@ -39,6 +39,6 @@ public class Magicdrain01 : Projectile
     protected override void UpdatePosition()
     {
         transform.position += m_speedDirection * Actor.FrontMultiplier * BattleManager.TimeScale * Time.deltaTime;
-        m_speedDirection.x += 16.5f;
+        m_speedDirection.x += 16.5f * BattleManager.TimeScale;
     }
 }
