@@ -209,7 +209,7 @@ public class QuestionPopup : MonoBehaviour {
         // Determine X Position
         float fullWidth = MAX_X - MIN_X;
         float posOffset = fullWidth / 2 * (AlignmentIndex - 1);
-        if (StageManager.StageProgress.SameCardsAlignment >= 0)
+        if (StageManager.StageProgress.SameCardsAlignment >= 0 && totalCardInSameAlignment > 1)
             posOffset = fullWidth / (totalCardInSameAlignment - 1) * (cardNumber - 1);
         if (StageManager.StageProgress.SameCardsAlignment <= -1)
         {
