@@ -152,7 +152,8 @@ public class LinkAttackState : BehaviourState
 			}
 			else
 			{
-				if (BattleManager.Instance.ComboSlotItem[m_actor.CachedAttackCounter].IsSuper && !this.m_actor.IsEnemy)
+				if (BattleManager.Instance.ComboSlotItem[m_actor.CachedAttackCounter].IsSuper && !this.m_actor.IsEnemy && 
+					!this.m_actor.Traits.ContainsKey(TraitTypes.Cripple))
 				{
 					(this.m_actor.States[StateTypes.Preparation] as ChargeState).AfterChargeState = StateTypes.Skill1Release;
 				}
