@@ -26,6 +26,7 @@ public class Cassandra01b : Projectile
 	public override void SetValue(Actor actor, Vector3 spawnPoint, string isFinisher, float speed)
 	{
 		base.SetValue(actor, spawnPoint, isFinisher, speed);
+		this.defaultPos = spawnPoint;
 		this.MotionModifier = 0.25f;
 		this.KnockbackModifier = 100f;
 		this.IsBlast = false;
