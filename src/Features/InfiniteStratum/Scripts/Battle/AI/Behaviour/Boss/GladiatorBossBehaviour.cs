@@ -24,6 +24,8 @@ public class GladiatorBossBehaviour : AIBehaviour
             m_actor.RemoveTraits(TraitTypes.Defenseless);
             counterUsed = true;
             projectile = UnityEngine.Random.Range(0, 3) + 1;
+            Decision = true;
+            return;
         }
 
         if (m_actor.CurrentState == m_actor.States[StateTypes.Idle])
