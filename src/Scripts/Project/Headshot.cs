@@ -29,7 +29,7 @@ public class Headshot : SkillReleaseState
         if(!m_actor.SkillRelease) return;
         Actor fm = m_actor.GetFrontmostActor(false);
 
-        if (fm.CurrentState == fm.States[StateTypes.Skill1Cast] || fm.CurrentState == fm.States[StateTypes.Skill3Cast] || fm.CurrentState == fm.States[StateTypes.Skill2Cast])
+        if (fm != null && (fm.CurrentState == fm.States[StateTypes.Skill1Cast] || fm.CurrentState == fm.States[StateTypes.Skill3Cast] || fm.CurrentState == fm.States[StateTypes.Skill2Cast]))
         {
             m_actor.DamageEnemy(TraitTypes.Seal, 10f, 1f, false, false, AttackType.None, string.Empty);
             fm.AddOrUpdateTraits(TraitTypes.Defenseless, 10f, 100, true);

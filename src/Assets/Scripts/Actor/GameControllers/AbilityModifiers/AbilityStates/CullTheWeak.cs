@@ -34,7 +34,7 @@ public class CullTheWeak : SkillReleaseState {
 
             var enemy = m_actor.GetFrontmostActor(false);
 
-            if (enemy.Traits.ContainsKey(TraitTypes.Seal) || enemy.Traits.ContainsKey(TraitTypes.Weak)) {
+            if (enemy != null && (enemy.Traits.ContainsKey(TraitTypes.Seal) || enemy.Traits.ContainsKey(TraitTypes.Weak))) {
                 enemy.AddOrUpdateTraits(TraitTypes.Defenseless, 10f, 100, true);
                 m_actor.DamageEnemy(TraitTypes.None, 0f, 1f, true, false, AttackType.None, string.Empty, false);
 
