@@ -155,4 +155,16 @@ public class EventTests
         GameHost.Step(60);
         Assert.False(TutorialPopup.IsPlaying);
     }
+
+    [Fact]
+    public void AnEventThatProceedsToTheBattlesEndEndsTheBattleWhenNoEndEventWaits()
+    {
+        using var play = new Play();
+        play.NewGame(GameVersion.Princess);
+        play.WaitForBattle();
+        var start = new BattleEvent { EventTrigger = BattleEventTrigger.BattleStart, Command = BattleCommand.ProceedToEndBattle };
+        Battle.BattleEventPool.Add(start); // the battle's own events, none of them at its end
+        start.ExecuteEvent();
+        Assert.True(Battle.IsEndingBattle);
+    }
 }

@@ -223,4 +223,24 @@ public class StageTests
         Assert.True(GameHost.StepUntil(() => LoadingManager.Instance.IsLoadingLevel, 60));
         Assert.Equal("MapSceneLegate", LoadingManager.Instance.levelToGo);
     }
+
+    [Fact]
+    public void AStageClearedBeforeAnEventStageIsRecordedAndTheEventStageIsPlayedNext()
+    {
+        using var play = new Play();
+        play.NewGame(GameVersion.Princess);
+        StageData next = StageDataManager.Data[StageID.NPI0020];
+        next.IsEventStage = true;
+        try
+        {
+            GeneralDataManager.Instance.UpdateUnlockedStageID(StageManager.Instance.UnlockedStageID); // as the boss's defeat does
+        }
+        finally
+        {
+            next.IsEventStage = false;
+        }
+        Assert.Contains(StageID.NPI0010, GeneralDataManager.Instance.ClearedStageID);
+        Assert.DoesNotContain(StageID.NPI0020, GeneralDataManager.Instance.ClearedStageID);
+        Assert.Equal(StageID.NPI0020, GeneralDataManager.Instance.CurrentStageID);
+    }
 }
