@@ -50,7 +50,7 @@ public class PsycheDevourer : SkillReleaseState
             {
                 if (GeneralDataManager.Instance.Version == GameVersion.Princess)
                 {
-                    if (GeneralDataManager.PlayerLostGems)
+                    if (GeneralDataManager.IsJapaneseVoice)
                     {
                         AudioController.Play("princess_psychedevourer_JP");
                     }
@@ -61,7 +61,7 @@ public class PsycheDevourer : SkillReleaseState
                 }
                 else if (GeneralDataManager.Instance.Version == GameVersion.Legate)
                 {
-                    if (GeneralDataManager.PlayerLostGems)
+                    if (GeneralDataManager.IsJapaneseVoice)
                     {
                         AudioController.Play("legate_psychedevourer_JP");
                     }

@@ -42,7 +42,7 @@ public class TarquiniusCourage : SkillReleaseState
             {
                 if (GeneralDataManager.Instance.Version == GameVersion.Princess)
                 {
-                    if (GeneralDataManager.PlayerLostGems)
+                    if (GeneralDataManager.IsJapaneseVoice)
                     {
                         AudioController.Play("princess_tarquiniuscourage_JP");
                     }
@@ -54,7 +54,7 @@ public class TarquiniusCourage : SkillReleaseState
                 }
                 else if (GeneralDataManager.Instance.Version == GameVersion.Legate)
                 {
-                    if (GeneralDataManager.PlayerLostGems)
+                    if (GeneralDataManager.IsJapaneseVoice)
                     {
                         AudioController.Play("legate_tarquiniuscourage_JP");
                     }
@@ -69,7 +69,7 @@ public class TarquiniusCourage : SkillReleaseState
             }
             else if (GeneralDataManager.Instance.Version == GameVersion.Legate && m_actor.BaseStats.CharacterType == CharacterTypes.PrincessBOSS)
             {
-                if (GeneralDataManager.PlayerLostGems)
+                if (GeneralDataManager.IsJapaneseVoice)
                 {
                     AudioController.Play("princess_tarquiniuscourage_JP");
                 }

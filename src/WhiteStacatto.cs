@@ -51,7 +51,7 @@ public class WhiteStacatto : SkillReleaseState
             {
                 if (GeneralDataManager.Instance.Version == GameVersion.Legate)
                 {
-                    if (GeneralDataManager.PlayerLostGems)
+                    if (GeneralDataManager.IsJapaneseVoice)
                     {
                         AudioController.Play("legate_whitestacatto_JP");
                     }
@@ -62,7 +62,7 @@ public class WhiteStacatto : SkillReleaseState
                 }
                 else if (GeneralDataManager.Instance.Version == GameVersion.Princess)
                 {
-                    if (GeneralDataManager.PlayerLostGems)
+                    if (GeneralDataManager.IsJapaneseVoice)
                     {
                         AudioController.Play("princess_whitestacatto_JP");
                     }

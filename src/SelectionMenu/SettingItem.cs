@@ -84,12 +84,12 @@ public class SettingItem : MonoBehaviour
         {
             if (addedValue > 0)
             {
-                GeneralDataManager.PlayerLostGems = false;
+                GeneralDataManager.IsJapaneseVoice = false;
                 PlayerPrefs.SetString("VoiceLanguage", "English");
             }
             else if (addedValue < 0)
             {
-                GeneralDataManager.PlayerLostGems = true;
+                GeneralDataManager.IsJapaneseVoice = true;
                 PlayerPrefs.SetString("VoiceLanguage", "Japanese");
             }
         }
@@ -164,7 +164,7 @@ public class SettingItem : MonoBehaviour
 
         else if (SettingType == "language")
         {
-            if (GeneralDataManager.PlayerLostGems)
+            if (GeneralDataManager.IsJapaneseVoice)
             {
                 Options[1].color = Color.white;
                 Options[0].color = new Color32(105, 105, 105, 255);

@@ -506,7 +506,7 @@ public class DialoguePopup : MonoBehaviour {
             VoiceSeq = DOTween.Sequence();
             VoiceSeq.AppendInterval(1f);
             VoiceSeq.AppendCallback(() => {
-							if (GeneralDataManager.PlayerLostGems) {
+							if (GeneralDataManager.IsJapaneseVoice) {
 								AudioController.PlayVoice("VOICE", (string)VoiceAction.Parameters[0]+"_JP");
 								Debug.Log("Playing: "+ (string)VoiceAction.Parameters[0] +"_JP");
 							} else {

@@ -38,7 +38,7 @@ public class BywwdisBlessing : SkillReleaseState
             {
                 if (GeneralDataManager.Instance.Version == GameVersion.Princess)
                 {
-                    if (GeneralDataManager.PlayerLostGems)
+                    if (GeneralDataManager.IsJapaneseVoice)
                     {
                         AudioController.Play("princess_bywwdisblessing_JP");
                     }
@@ -49,7 +49,7 @@ public class BywwdisBlessing : SkillReleaseState
                 }
                 else if (GeneralDataManager.Instance.Version == GameVersion.Legate)
                 {
-                    if (GeneralDataManager.PlayerLostGems)
+                    if (GeneralDataManager.IsJapaneseVoice)
                     {
                         AudioController.Play("legate_bywwdisblessing_JP");
                     }

@@ -36,7 +36,7 @@ public class CassandrasCoil : SkillReleaseState
 
             if (!m_actor.IsEnemy && GeneralDataManager.Instance.Version == GameVersion.Princess)
             {
-                if (GeneralDataManager.PlayerLostGems)
+                if (GeneralDataManager.IsJapaneseVoice)
                 {
                     AudioController.Play("princess_cassandrascoil_JP");
                 }
@@ -47,7 +47,7 @@ public class CassandrasCoil : SkillReleaseState
             }
             else if (!m_actor.IsEnemy && GeneralDataManager.Instance.Version == GameVersion.Legate)
             {
-                if (GeneralDataManager.PlayerLostGems)
+                if (GeneralDataManager.IsJapaneseVoice)
                 {
                     AudioController.Play("legate_cassandrascoil_JP");
                 }
@@ -59,7 +59,7 @@ public class CassandrasCoil : SkillReleaseState
             else if (GeneralDataManager.Instance.Version == GameVersion.Legate
                 && m_actor.BaseStats.CharacterType == CharacterTypes.PrincessBOSS)
             {
-                if (GeneralDataManager.PlayerLostGems)
+                if (GeneralDataManager.IsJapaneseVoice)
                 {
                     AudioController.Play("princess_cassandrascoil_JP");
                 }

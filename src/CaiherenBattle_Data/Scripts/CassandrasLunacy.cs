@@ -52,7 +52,7 @@ public class CassandrasLunacy : SkillReleaseState
             {
                 if (GeneralDataManager.Instance.Version == GameVersion.Princess)
                 {
-                    if (GeneralDataManager.PlayerLostGems)
+                    if (GeneralDataManager.IsJapaneseVoice)
                     {
                         AudioController.Play("princess_cassandraslunacy_JP");
                     }
@@ -63,7 +63,7 @@ public class CassandrasLunacy : SkillReleaseState
                 }
                 else if (GeneralDataManager.Instance.Version == GameVersion.Legate)
                 {
-                    if (GeneralDataManager.PlayerLostGems)
+                    if (GeneralDataManager.IsJapaneseVoice)
                     {
                         AudioController.Play("legate_cassandraslunacy_JP");
                     }

@@ -40,7 +40,7 @@ public class DafyddsSpear : SkillReleaseState
             
             if (!m_actor.IsEnemy && GeneralDataManager.Instance.Version == GameVersion.Legate)
             {
-                if (GeneralDataManager.PlayerLostGems)
+                if (GeneralDataManager.IsJapaneseVoice)
                 {
                     AudioController.Play("legate_dafyddsspear_JP");
                 }
@@ -51,7 +51,7 @@ public class DafyddsSpear : SkillReleaseState
             }
             else if (!m_actor.IsEnemy && GeneralDataManager.Instance.Version == GameVersion.Princess)
             {
-                if (GeneralDataManager.PlayerLostGems)
+                if (GeneralDataManager.IsJapaneseVoice)
                 {
                     AudioController.Play("princess_dafyddsspear_JP");
                 }
@@ -62,7 +62,7 @@ public class DafyddsSpear : SkillReleaseState
             }
             else if(m_actor.BaseStats.CharacterType == CharacterTypes.LegateBOSS)
             {
-                if (GeneralDataManager.PlayerLostGems)
+                if (GeneralDataManager.IsJapaneseVoice)
                 {
                     AudioController.Play("legate_dafyddsspear_JP");
                 }

@@ -41,7 +41,7 @@ public class DevonsWager : SkillReleaseState
             {
                 if (GeneralDataManager.Instance.Version == GameVersion.Princess)
                 {
-                    if (GeneralDataManager.PlayerLostGems)
+                    if (GeneralDataManager.IsJapaneseVoice)
                     {
                         AudioController.Play("princess_devonswager_JP");
                     }
@@ -52,7 +52,7 @@ public class DevonsWager : SkillReleaseState
                 }
                 else if (GeneralDataManager.Instance.Version == GameVersion.Legate)
                 {
-                    if (GeneralDataManager.PlayerLostGems)
+                    if (GeneralDataManager.IsJapaneseVoice)
                     {
                         AudioController.Play("legate_devonswager_JP");
                     }

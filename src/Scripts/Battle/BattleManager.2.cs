@@ -697,7 +697,7 @@ public partial class BattleManager : MonoBehaviour
                 {
                     if (GeneralDataManager.Instance.Version == GameVersion.Princess)
                     {
-                        if (GeneralDataManager.PlayerLostGems)
+                        if (GeneralDataManager.IsJapaneseVoice)
                         {
                             AudioController.Play("princess_desperationmode_JP");
                         }
@@ -708,7 +708,7 @@ public partial class BattleManager : MonoBehaviour
                     }
                     else if (GeneralDataManager.Instance.Version == GameVersion.Legate)
                     {
-                        if (GeneralDataManager.PlayerLostGems)
+                        if (GeneralDataManager.IsJapaneseVoice)
                         {
                             AudioController.Play("legate_desperationmode_JP");
                         }

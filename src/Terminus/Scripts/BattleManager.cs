@@ -265,7 +265,7 @@ public partial class BattleManager : MonoBehaviour {
 		}
 		OpEndFadeSprite.color = new Color32(255,255,255,0);
 		if (GeneralDataManager.Instance.Version == GameVersion.Princess) {
-			if(GeneralDataManager.PlayerLostGems){
+			if(GeneralDataManager.IsJapaneseVoice){
 				AudioController.Play("princess_death_JP");
 			}else{
 				AudioController.Play("princess_death");
@@ -273,7 +273,7 @@ public partial class BattleManager : MonoBehaviour {
 			AudioController.Stop("hydra_summon");
 			AudioController.Stop("hydra_suck");
 		} else if (GeneralDataManager.Instance.Version == GameVersion.Legate) {
-			if(GeneralDataManager.PlayerLostGems){
+			if(GeneralDataManager.IsJapaneseVoice){
 				AudioController.Play("legate_death_JP");
 			}else{
 				AudioController.Play("legate_death");

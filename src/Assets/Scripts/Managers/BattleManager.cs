@@ -24,14 +24,14 @@ public partial class BattleManager : MonoBehaviour
 			AudioController.Play("cast01");
 			if (GeneralDataManager.Instance.Version == GameVersion.Princess)
 			{
-				if (GeneralDataManager.PlayerLostGems)
+				if (GeneralDataManager.IsJapaneseVoice)
 					AudioController.Play("princess_teamattack_JP");
 				else
 					AudioController.Play("princess_teamattack");
 			}
 			else if (GeneralDataManager.Instance.Version == GameVersion.Legate)
 			{
-				if (GeneralDataManager.PlayerLostGems)
+				if (GeneralDataManager.IsJapaneseVoice)
 					AudioController.Play("legate_teamattack_JP");
 				else
 					AudioController.Play("legate_teamattack");

@@ -3795,7 +3795,7 @@ public class Actor : BaseActor
                 {
                     if (HealthPercentage <= 0.3f)
                     {
-                        if (GeneralDataManager.PlayerLostGems)
+                        if (GeneralDataManager.IsJapaneseVoice)
                         {
                             AudioController.PlayVoice("VOICE_" + BaseStats.CharacterPrefab.ToString().ToLower(), BaseStats.CharacterPrefab.ToString().ToLower() + "_flinch2_JP");
                         }
@@ -3806,7 +3806,7 @@ public class Actor : BaseActor
                     }
                     else
                     {
-                        if (GeneralDataManager.PlayerLostGems)
+                        if (GeneralDataManager.IsJapaneseVoice)
                         {
                             AudioController.PlayVoice("VOICE_" + BaseStats.CharacterPrefab.ToString().ToLower(), BaseStats.CharacterPrefab.ToString().ToLower() + "_flinch1_JP");
                         }
@@ -3818,7 +3818,7 @@ public class Actor : BaseActor
                 }
                 else
                 {
-                    if (GeneralDataManager.PlayerLostGems)
+                    if (GeneralDataManager.IsJapaneseVoice)
                     {
                         AudioController.PlayVoice("VOICE_" + BaseStats.CharacterPrefab.ToString().ToLower(), BaseStats.CharacterPrefab.ToString().ToLower() + "_" + clipName + "_JP");
                     }

@@ -47,7 +47,7 @@ public class Wildfire : SkillReleaseState
             {
                 if (GeneralDataManager.Instance.Version == GameVersion.Princess)
                 {
-                    if (GeneralDataManager.PlayerLostGems)
+                    if (GeneralDataManager.IsJapaneseVoice)
                     {
                         AudioController.Play("princess_wildfire_JP");
                     }
@@ -58,7 +58,7 @@ public class Wildfire : SkillReleaseState
                 }
                 else if (GeneralDataManager.Instance.Version == GameVersion.Legate)
                 {
-                    if (GeneralDataManager.PlayerLostGems)
+                    if (GeneralDataManager.IsJapaneseVoice)
                     {
                         AudioController.Play("legate_wildfire_JP");
                     }

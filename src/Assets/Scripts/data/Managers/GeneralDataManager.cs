@@ -85,7 +85,7 @@ public class GeneralDataManager
 	public static bool UnlockedNapalmCrush = false;
 	public static bool UnlockedTerminalKiss = false;
 	public static bool ShowDeathblowTutorial = false;
-	public static bool PlayerLostGems = false;
+	public static bool IsJapaneseVoice = false;
 	public static bool ShowCharacterEvolutionTutorial = false;
 	public static bool UnlockedChaosApollon = false;
 	public static bool UnlockedChaosDardanelles = false;

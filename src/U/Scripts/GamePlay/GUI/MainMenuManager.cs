@@ -103,11 +103,11 @@ public class MainMenuManager : MonoBehaviour
             string lang = PlayerPrefs.GetString("VoiceLanguage", string.Empty);
             if (lang == "English")
             {
-                GeneralDataManager.PlayerLostGems = false;
+                GeneralDataManager.IsJapaneseVoice = false;
             }
             else
             {
-                GeneralDataManager.PlayerLostGems = true;
+                GeneralDataManager.IsJapaneseVoice = true;
             }
         }
 
@@ -402,9 +402,9 @@ public class MainMenuManager : MonoBehaviour
             {
                 LocalizedString lang;
 
-                if (GeneralDataManager.PlayerLostGems)
+                if (GeneralDataManager.IsJapaneseVoice)
                 {
-                    GeneralDataManager.PlayerLostGems = false;
+                    GeneralDataManager.IsJapaneseVoice = false;
                     lang = "m_SettingsVoiceEnglish";
 
                     Debug.Log("VO changed to English");
@@ -413,7 +413,7 @@ public class MainMenuManager : MonoBehaviour
                 }
                 else
                 {
-                    GeneralDataManager.PlayerLostGems = true;
+                    GeneralDataManager.IsJapaneseVoice = true;
                     lang = "m_SettingsVoiceJapanese";
 
                     Debug.Log("VO changed to Japanese");
@@ -619,7 +619,7 @@ public class MainMenuManager : MonoBehaviour
         {
             LocalizedString voxLange;
 
-            if (GeneralDataManager.PlayerLostGems)
+            if (GeneralDataManager.IsJapaneseVoice)
                 voxLange = "m_SettingsVoiceJapanese";
             else
                 voxLange = "m_SettingsVoiceEnglish";

@@ -32,12 +32,12 @@ public class ElysiasBlessing : SkillReleaseState {
 			if (!m_actor.IsEnemy)
 			{
 				if (GeneralDataManager.Instance.Version == GameVersion.Princess) {
-					if (GeneralDataManager.PlayerLostGems)
+					if (GeneralDataManager.IsJapaneseVoice)
 						AudioController.Play("princess_elysiasblessing_JP");
 					else
 						AudioController.Play("princess_elysiasblessing");
 				} else if (GeneralDataManager.Instance.Version == GameVersion.Legate) {
-					if (GeneralDataManager.PlayerLostGems)
+					if (GeneralDataManager.IsJapaneseVoice)
 						AudioController.Play("legate_elysiasblessing_JP");
 					else
 						AudioController.Play("legate_elysiasblessing");

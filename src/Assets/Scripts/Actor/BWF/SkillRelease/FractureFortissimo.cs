@@ -34,19 +34,19 @@ public class FractureFortissimo : SkillReleaseState {
 			if (!m_actor.IsEnemy)
 			{
 				if (GeneralDataManager.Instance.Version == GameVersion.Princess) {
-					if (GeneralDataManager.PlayerLostGems)
+					if (GeneralDataManager.IsJapaneseVoice)
 						AudioController.Play("princess_fracturefortissimo_JP");
 					else
 						AudioController.Play("princess_fracturefortissimo");
 				} else if (GeneralDataManager.Instance.Version == GameVersion.Legate) {
-					if (GeneralDataManager.PlayerLostGems)
+					if (GeneralDataManager.IsJapaneseVoice)
 						AudioController.Play("legate_fracturefortissimo_JP");
 					else
 						AudioController.Play("legate_fracturefortissimo");
 				}
 			}
 			else if (m_actor.BaseStats.CharacterType == CharacterTypes.LegateBOSS) {
-				if (GeneralDataManager.PlayerLostGems)
+				if (GeneralDataManager.IsJapaneseVoice)
 					AudioController.Play("legate_fracturefortissimo_JP");
 				else
 					AudioController.Play("legate_fracturefortissimo");

@@ -31,12 +31,12 @@ public class GrimsCalling : SkillReleaseState {
 		if (m_actor.SkillRelease) {
 			BattleManager.Instance.SpellActivateEffect(m_actor);
 			if (GeneralDataManager.Instance.Version == GameVersion.Princess) {
-				if(GeneralDataManager.PlayerLostGems)
+				if(GeneralDataManager.IsJapaneseVoice)
 					AudioController.Play("princess_soulmancy_JP");
 				else 
 					AudioController.Play("princess_soulmancy");
 			} else if (GeneralDataManager.Instance.Version == GameVersion.Legate) {
-				if (GeneralDataManager.PlayerLostGems)
+				if (GeneralDataManager.IsJapaneseVoice)
 					AudioController.Play("legate_soulmancy_JP");
 				else
 					AudioController.Play("legate_soulmancy");

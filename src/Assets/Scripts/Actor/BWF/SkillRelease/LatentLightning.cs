@@ -33,14 +33,14 @@ public class LatentLightning : SkillReleaseState {
 			if (!m_actor.IsEnemy) {
 				if (GeneralDataManager.Instance.Version == GameVersion.Legate)
 				{
-					if (GeneralDataManager.PlayerLostGems)
+					if (GeneralDataManager.IsJapaneseVoice)
 						AudioController.Play("legate_latentlightning_JP");
 					else
 						AudioController.Play("legate_latentlightning");
 				}
 				else if (GeneralDataManager.Instance.Version == GameVersion.Princess)
 				{
-					if (GeneralDataManager.PlayerLostGems)
+					if (GeneralDataManager.IsJapaneseVoice)
 						AudioController.Play("princess_latentlightning_JP");
 					else
 						AudioController.Play("princess_latentlightning");

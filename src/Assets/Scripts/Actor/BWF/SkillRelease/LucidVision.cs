@@ -32,12 +32,12 @@ public class LucidVision : SkillReleaseState {
 			AudioController.Play("spell_charge01");
 			if (!m_actor.IsEnemy) {
 				if (GeneralDataManager.Instance.Version == GameVersion.Princess) {
-					if (GeneralDataManager.PlayerLostGems)
+					if (GeneralDataManager.IsJapaneseVoice)
 						AudioController.Play("princess_lucidvision_JP");
 					else
 						AudioController.Play("princess_lucidvision");
 				} else if (GeneralDataManager.Instance.Version == GameVersion.Legate) {
-					if (GeneralDataManager.PlayerLostGems)
+					if (GeneralDataManager.IsJapaneseVoice)
 						AudioController.Play("legate_lucidvision_JP");
 					else
 						AudioController.Play("legate_lucidvision");

@@ -32,7 +32,7 @@ public class BywrnishBlade : SkillReleaseState
 			{
 				if (GeneralDataManager.Instance.Version == GameVersion.Legate)
 				{
-					if (GeneralDataManager.PlayerLostGems)
+					if (GeneralDataManager.IsJapaneseVoice)
 					{
 						AudioController.Play("legate_bywrnishblade_JP");
 					}
@@ -43,7 +43,7 @@ public class BywrnishBlade : SkillReleaseState
 				}
 				else if (GeneralDataManager.Instance.Version == GameVersion.Princess)
 				{
-					if (GeneralDataManager.PlayerLostGems)
+					if (GeneralDataManager.IsJapaneseVoice)
 					{
 						AudioController.Play("princess_bywrnishblade_JP");
 					}

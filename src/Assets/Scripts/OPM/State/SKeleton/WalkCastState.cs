@@ -29,7 +29,7 @@ public class WalkCastState : BehaviourState {
         m_actor.GhostingEffect.ghostingEnabled = true;
         if (!m_actor.Traits.ContainsKey(TraitTypes.Unblockable))
         {
-            if (GeneralDataManager.PlayerLostGems)
+            if (GeneralDataManager.IsJapaneseVoice)
             {
                 AudioController.Play("gndarak_skullcrusher_release_JP");
             }
