@@ -304,7 +304,7 @@ public class PartySelectionPopup : MonoBehaviour
 			}
 		}
 		
-		if (DeathblowName[m_deathblowIdx].text != string.Empty && DeathblowName[m_deathblowIdx].text != "-")
+		if (m_deathblowIdx < m_availableDeathblowCount)
 		{
 			m_deathblowData = DeathblowDataManager.InverseLookup[DeathblowName[m_deathblowIdx].text];
 			
