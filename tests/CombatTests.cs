@@ -159,4 +159,36 @@ public class CombatTests
         Input.SetKey(KeyCode.Space, false);
         Assert.True(GameHost.StepUntil(() => front.Health < health, 180));
     }
+    [Fact]
+    public void ACounterCutShortByAHitIsNotPlayedAfterIt()
+    {
+        using var play = new Play();
+        play.NewGame(GameVersion.Princess);
+        play.WaitForBattle();
+        Actor enemy = Battle.Enemies[0];
+        enemy.SetState(StateTypes.Counter);
+        enemy.SetState(StateTypes.Flinch); // a hit before the counter's one-second delay is up
+        Assert.False(GameHost.StepUntil(() => enemy.SpineAnimation.AnimationName == enemy.SpineAnimationList.Counter, 90));
+    }
+
+    [Fact]
+    public void AHalvedCastTimeLastsOnlyWhileTheCasterHasMagemind()
+    {
+        using var play = new Play();
+        play.NewGame(GameVersion.Princess);
+        play.WaitForBattle();
+        Actor enemy = Battle.Enemies.First(e => e.States.ContainsKey(StateTypes.Skill1Cast));
+        int CastFrames()
+        {
+            Assert.True(GameHost.StepUntil(() => In(enemy, StateTypes.Idle), 600));
+            enemy.SetState(StateTypes.Skill1Cast);
+            int start = GameHost.Frame;
+            Assert.True(GameHost.StepUntil(() => !In(enemy, StateTypes.Skill1Cast), 300));
+            return GameHost.Frame - start;
+        }
+        enemy.AddOrUpdateTraits(TraitTypes.Magemind, 10f, 100, false);
+        int halved = CastFrames();
+        enemy.RemoveTraits(TraitTypes.Magemind);
+        Assert.True(CastFrames() > halved * 3 / 2);
+    }
 }

@@ -19,6 +19,11 @@ public class CounterState : BehaviourState
         seq.AppendInterval(m_delay);
         seq.AppendCallback(() =>
         {
+            if (m_actor.CurrentState != this)
+            {
+                return;
+            }
+
             if (m_actor.BaseStats.CharacterType == CharacterTypes.Pendekar)
             {
                 BattleManager.Instance.DisableOtherActors(null, true, 0.25f, 0, false, 0.1f, false, true);

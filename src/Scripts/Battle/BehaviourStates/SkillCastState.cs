@@ -30,8 +30,8 @@ public class SkillCastState : BehaviourState
 		if (Parameters.Length > 0)
 		{
 			m_defaultCastTime = (float)Parameters[0];
-			m_skillCastTime = m_defaultCastTime;
 		}
+		m_skillCastTime = m_defaultCastTime;
 
 		if (m_skillCastTime > 0)
 		{

@@ -47,6 +47,7 @@ public class OgreCounterComboState : BehaviourState
                 m_actor.SetState(StateTypes.OgreFragileState);
             });
         });
+        counterComboSequence.AppendInterval(2f);
 
         counterComboSequence.OnComplete(() =>
         {
@@ -54,7 +55,7 @@ public class OgreCounterComboState : BehaviourState
 
             if (m_actor.Health > 0)
             {
-                if (m_actor.CurrentState != m_actor.States[StateTypes.OgreFragileState])
+                if (!m_actor.Traits.ContainsKey(TraitTypes.Fragile))
                 {
                     m_actor.SetState(StateTypes.OgreFragileState);
                 }

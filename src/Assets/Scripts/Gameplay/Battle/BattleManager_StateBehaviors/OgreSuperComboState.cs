@@ -74,6 +74,7 @@ public class OgreSuperComboState : BehaviourState
                   m_actor.SetState(StateTypes.OgreFragileState);
               });
         });
+        counterComboSequence.AppendInterval(1.75f);
 
         counterComboSequence.OnComplete(() =>
         {
@@ -81,7 +82,7 @@ public class OgreSuperComboState : BehaviourState
 
             if (m_actor.Health > 0)
             {
-                if (m_actor.CurrentState != m_actor.States[StateTypes.OgreFragileState])
+                if (!m_actor.Traits.ContainsKey(TraitTypes.Fragile))
                 {
                     m_actor.SetState(StateTypes.OgreFragileState);
                 }
