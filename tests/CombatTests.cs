@@ -159,6 +159,7 @@ public class CombatTests
         Input.SetKey(KeyCode.Space, false);
         Assert.True(GameHost.StepUntil(() => front.Health < health, 180));
     }
+
     [Fact]
     public void ACounterCutShortByAHitIsNotPlayedAfterIt()
     {
